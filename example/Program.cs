@@ -84,7 +84,7 @@ public static class Program
             if (method == null) continue;
             var parameters = method.GetParameters();
             var result = method.Invoke(target, args.Select((a, i) => Convert(a, parameters[i].ParameterType, null)).ToArray());
-            if (method.ReturnType != typeof(void)) Console.WriteLine(member + " = " + result);
+            if (method.ReturnType != typeof(void)) Console.WriteLine(member + " = " + Format(result));
             return;
         }
         foreach (var target in targets)
@@ -93,13 +93,16 @@ public static class Program
             var property = target.GetType().GetProperty(member, Any);
             var valueType = field?.FieldType ?? property?.PropertyType;
             if (valueType == null) continue;
-            if (args.Length == 0) Console.WriteLine(member + " = " + (field != null ? field.GetValue(target) : property.GetValue(target)));
+            if (args.Length == 0) Console.WriteLine(member + " = " + Format(field != null ? field.GetValue(target) : property.GetValue(target)));
             else if (field != null) field.SetValue(target, Convert(args[0], valueType, null));
             else property.SetValue(target, Convert(args[0], valueType, null));
             return;
         }
         throw new MissingMemberException(go.name, member);
     }
+
+    static string Format(object value) =>
+        value is System.Collections.IEnumerable items && !(value is string) ? "[" + string.Join(", ", items.Cast<object>()) + "]" : value?.ToString() ?? "null";
 
     static object Convert(string text, Type type, Fsm fsm)
     {
