@@ -122,6 +122,8 @@ public static class Program
             value.SetValue(variable, Convert(text, value.PropertyType, fsm));
             return variable;
         }
+        var implicitFrom = type.GetMethods().FirstOrDefault(m => m.Name == "op_Implicit" && m.ReturnType == type && m.GetParameters()[0].ParameterType.IsPrimitive);
+        if (implicitFrom != null) return implicitFrom.Invoke(null, new[] { Convert(text, implicitFrom.GetParameters()[0].ParameterType, fsm) });
         return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
     }
 
@@ -141,6 +143,7 @@ public static class Program
     {
         var go = t.gameObject;
         var parts = new StringBuilder(new string(' ', depth * 2) + go.name + (go.activeSelf ? "" : " (inactive)"));
+        if (t.localPosition.x != 0f || t.localPosition.y != 0f) parts.Append(" at " + t.position);
         foreach (var c in go.GetComponents<Component>())
         {
             switch (c)

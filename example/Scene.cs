@@ -2,6 +2,7 @@
 // inspector fields), boots it as the loading scene does, and supplies the FSM graphs' reactions.
 using System;
 using System.IO;
+using System.Linq;
 using Fungus;
 using HutongGames.PlayMaker;
 using UnityEngine;
@@ -109,10 +110,10 @@ public static class Scene
         Obj("BalloonText", balloon).AddComponent<TextMesh>();
 
         var fa = buttons.buttonFinalAttack.gameObject;
-        fa.AddComponent<Button>(); fa.AddComponent<Image>();
+        fa.AddComponent<Button>(); fa.AddComponent<Image>().fillAmount = 0f;
         fa.AddComponent<ButtonFACharger>().finalAttackController = faController;
         var bomb = buttons.buttonBomb.gameObject;
-        bomb.AddComponent<Button>(); bomb.AddComponent<Image>();
+        bomb.AddComponent<Button>(); bomb.AddComponent<Image>().fillAmount = 0f;
         var charger = bomb.AddComponent<ButtonBombCharger>();
         charger.bombController = bombController;
         charger.speechBalloon = balloon;
@@ -307,11 +308,9 @@ public static class Scene
         go.AddComponent<AudioSource>().clip = AudioClip.Create(id, 22050, 1, 44100, false);
     }
 
-    public static GameObject Find(string name)
-    {
-        foreach (var go in Engine.AllObjects()) if (go.name == name) return go;
-        return null;
-    }
+    /// <summary>The object of that name, an active one first, else an inactive one.</summary>
+    public static GameObject Find(string name) =>
+        Engine.AllObjects().Where(go => go.name == name).OrderBy(go => go.activeInHierarchy ? 0 : 1).FirstOrDefault();
 
     public static T Find<T>(string name) where T : Component => Find(name)?.GetComponent<T>();
 }

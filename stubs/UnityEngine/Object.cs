@@ -22,26 +22,24 @@ namespace UnityEngine
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            var clone = Instantiate(original);
-            var t = (clone as GameObject)?.transform ?? (clone as Component)?.transform;
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return clone;
-        }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
+            (T)Clone(original, position, rotation);
+        public static Object Instantiate(Object original) => Clone(original, null, null);
 
         /// <summary>Clones the whole hierarchy of a GameObject (or of a component's object) with every
-        /// component's fields; references into the original hierarchy point at the clones.</summary>
-        public static Object Instantiate(Object original)
+        /// component's fields; references into the original hierarchy point at the clones. The clone
+        /// is placed before it wakes.</summary>
+        static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
-            if (original is Component c) return Instantiate(c.gameObject).GetComponent(c.GetType());
+            if (original is Component c) return ((GameObject)Clone(c.gameObject, position, rotation)).GetComponent(c.GetType());
             var source = (GameObject)original;
             var map = new Dictionary<Object, Object>();
             var clone = CloneTree(source, null, map);
             foreach (var pair in map)
                 if (pair.Key is Component && !(pair.Key is Transform)) Engine.CopyFields(pair.Key, pair.Value, map);
             clone.name = source.name + "(Clone)";
-            clone.transform.localPosition = source.transform.position;
+            clone.transform.localPosition = position ?? source.transform.position;
+            if (rotation.HasValue) clone.transform.rotation = rotation.Value;
             Engine.Activate(clone, false);
             return clone;
         }
