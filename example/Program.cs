@@ -67,30 +67,37 @@ public static class Program
                 }
                 fsm.EnterState(action);
                 break;
-            default: Call(Object(words[0]), words[1], words.Skip(2).ToArray()); break;
+            default: Call(words[0], words[1], words.Skip(2).ToArray()); break;
         }
         for (int i = 0; i < frames; i++) Engine.RunFrame(Frame);
     }
 
     static T[] GetComponents<T>(this GameObject go) => go.GetComponentsInChildren<T>(true).Where(c => ((Component)(object)c).gameObject == go).ToArray();
 
-    /// <summary>Calls a method (any access) or sets / prints a field or property of the object's parts.</summary>
-    static void Call(GameObject go, string member, string[] args)
+    /// <summary>Calls a method (any access) or sets / prints a field or property of the object's parts,
+    /// or a static member of the type of that name.</summary>
+    static void Call(string name, string member, string[] args)
     {
-        var targets = go.GetComponents<Component>().Cast<object>().Append(go).ToArray();
-        foreach (var target in targets)
+        var go = Scene.Find(name);
+        var type = typeof(DataManager).Assembly.GetType(name);
+        var targets = go != null ? go.GetComponents<Component>().Cast<object>().Append(go).Select(t => (t.GetType(), t)).ToArray()
+            : type != null ? new[] { (type, (object)null) } : throw new ArgumentException("no object named " + name);
+        var flags = go != null ? Any : BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+        foreach (var (t, target) in targets)
         {
-            var method = target.GetType().GetMethods(Any).FirstOrDefault(m => m.Name == member && m.GetParameters().Length == args.Length);
+            var method = t.GetMethods(flags).FirstOrDefault(m => m.Name == member && args.Length <= m.GetParameters().Length
+                && args.Length >= m.GetParameters().Count(p => !p.HasDefaultValue));
             if (method == null) continue;
             var parameters = method.GetParameters();
-            var result = method.Invoke(target, args.Select((a, i) => Convert(a, parameters[i].ParameterType, null)).ToArray());
+            var values = parameters.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType, null) : p.DefaultValue).ToArray();
+            var result = method.Invoke(target, values);
             if (method.ReturnType != typeof(void)) Console.WriteLine(member + " = " + Format(result));
             return;
         }
-        foreach (var target in targets)
+        foreach (var (t, target) in targets)
         {
-            var field = target.GetType().GetField(member, Any);
-            var property = target.GetType().GetProperty(member, Any);
+            var field = t.GetField(member, flags);
+            var property = t.GetProperty(member, flags);
             var valueType = field?.FieldType ?? property?.PropertyType;
             if (valueType == null) continue;
             if (args.Length == 0) Console.WriteLine(member + " = " + Format(field != null ? field.GetValue(target) : property.GetValue(target)));
@@ -98,7 +105,7 @@ public static class Program
             else property.SetValue(target, Convert(args[0], valueType, null));
             return;
         }
-        throw new MissingMemberException(go.name, member);
+        throw new MissingMemberException(name, member);
     }
 
     static string Format(object value) =>
@@ -144,6 +151,8 @@ public static class Program
         var go = t.gameObject;
         var parts = new StringBuilder(new string(' ', depth * 2) + go.name + (go.activeSelf ? "" : " (inactive)"));
         if (t.localPosition.x != 0f || t.localPosition.y != 0f) parts.Append(" at " + t.position);
+        var rect = (RectTransform)t;
+        if (rect.pivot.x != 0.5f || rect.pivot.y != 0.5f) parts.Append(" pivot " + rect.pivot + " anchored " + rect.anchoredPosition);
         foreach (var c in go.GetComponents<Component>())
         {
             switch (c)

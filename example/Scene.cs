@@ -11,7 +11,7 @@ using UnityEngine.UI;
 public static class Scene
 {
     static readonly string[] Effects = { "shot00", "coin", "ui_select", "ui_yes", "ui_no" };
-    static readonly string[] Musics = { "bgm_stage01", "bgm_stage02", "bgm_stage03" };
+    static readonly string[] Musics = { "bgm_ready", "bgm_stage01", "bgm_stage02", "bgm_stage03" };
     static readonly string[] ShopItems = { "item001", "item002", "item003", "item004", "item005" };
 
     /// <summary>Builds the scene and boots it; the save lives in savePath.</summary>
@@ -58,6 +58,7 @@ public static class Scene
 
         var shooting = BuildShootingScene(dataManager);
         var ready = BuildReadyScene();
+        var readyFsm = ready.GetComponent<PlayMakerFSM>();
         var purchase = Root("PurchaseManager").AddComponent<PurchaseManager>();
         purchase.readyScenePanelCash = purchase.gameScenePanelCash = Find<PanelCash>("PanelCash");
         purchase.shootingScene = shooting;
@@ -70,6 +71,10 @@ public static class Scene
         dataManager.GetPlayerDataFromJson();
         purchase.gameObject.SetActive(true);
         ready.SetActive(true);
+        var music = (PlaySound)FsmStateAction.Create(typeof(PlaySound));
+        music.soundID.Value = "bgm_ready";
+        music.isBGM.Value = music.resetBGM.Value = true;
+        readyFsm.Fsm.EnterState(music);
         Engine.RunFrame(1f / 60f);
     }
 
@@ -273,6 +278,8 @@ public static class Scene
     static void React(Fsm fsm, string eventName)
     {
         if (eventName == "hide") fsm.Owner.SetActive(false);
+        if (eventName == "purchase item" || eventName == "open god version" || eventName == "open ad popup")
+            Find<TextConverter>("PopupPurchase").ConvertText();
         if (eventName == "move" && fsm.Owner.GetComponent<Enemy>() != null)
             fsm.EnterState(FsmStateAction.Create(typeof(ShotAction)));
     }

@@ -93,6 +93,7 @@ namespace UnityEngine
         public void Stop() { isPlaying = false; isPaused = false; }
         public void Pause() { if (isPlaying) { isPlaying = false; isPaused = true; } }
         public void UnPause() { if (isPaused) { isPlaying = true; isPaused = false; } }
+        void OnDisable() => Stop();
     }
 
     public class ParticleSystem : Component
