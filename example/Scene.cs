@@ -278,6 +278,7 @@ public static class Scene
     static void React(Fsm fsm, string eventName)
     {
         if (eventName == "hide") fsm.Owner.SetActive(false);
+        if (eventName == "show") fsm.Owner.GetComponent<TextConverter>()?.ConvertText();
         if (eventName == "purchase item" || eventName == "open god version" || eventName == "open ad popup")
             Find<TextConverter>("PopupPurchase").ConvertText();
         if (eventName == "move" && fsm.Owner.GetComponent<Enemy>() != null)

@@ -19,6 +19,8 @@ public abstract class SceneTest : IDisposable
         Console.SetOut(output);
         Application.systemLanguage = language;
         Time.timeScale = 1f;
+        UnityEngine.Advertisements.Advertisement.result = UnityEngine.Advertisements.ShowResult.Finished;
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Load();
     }
 
