@@ -103,7 +103,7 @@ public class ButtonBuyItem : MonoBehaviour {
 		string eventName = "SonnaBanana.buyItem";
 		Dictionary <string, object> myEvent = new Dictionary<string, object> ();
 		myEvent.Add ("boughtItem", DataManager.instance.names [DataManager.instance.item [itemID].itemName].text_e
-            + ", itemPrice : " + DataManager.instance.item [itemID].itemCoin);
+            + ", itemPrice : " + DataManager.instance.item [itemID].priceGold);
 		
 		UnityEngine.Analytics.Analytics.CustomEvent (eventName, myEvent);
 	}

@@ -127,7 +127,7 @@ public class ReadyTests : SceneTest
         shop["item002"].RefreshButton();
         Assert.Equal((50, "item002"), (Data.playerInfo.userGold, Data.saveJSON.GetField("userItem")[0].str));
         Assert.Equal((true, false, false), (shop["item002"].imageCheck.enabled, shop["item002"].priceText.enabled, Find<Button>("Buyitem002").interactable));
-        Assert.Equal("SonnaBanana.buyItem", Analytics.sent[^1].name);
+        Assert.Equal(("SonnaBanana.buyItem", English("item002") + ", itemPrice : 150"), (Analytics.sent[^1].name, Analytics.sent[^1].data["boughtItem"]));
     }
 
     [Fact]
