@@ -40,7 +40,7 @@ namespace UnityEngine
             clone.name = source.name + "(Clone)";
             clone.transform.localPosition = position ?? source.transform.position;
             if (rotation.HasValue) clone.transform.rotation = rotation.Value;
-            Engine.Activate(clone, false);
+            Engine.Activate(clone);
             return clone;
         }
 
@@ -120,7 +120,7 @@ namespace UnityEngine
             if (active == value) return;
             bool was = activeInHierarchy;
             active = value;
-            if (!was && activeInHierarchy) Engine.Activate(this, true);
+            if (!was && activeInHierarchy) Engine.Activate(this);
             else if (was && !activeInHierarchy) { active = true; Engine.Deactivate(this); active = false; }
         }
 
@@ -136,7 +136,7 @@ namespace UnityEngine
         {
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
-            if (activeInHierarchy && c is Behaviour b) Engine.Wake(b, true);
+            if (activeInHierarchy && c is Behaviour b) Engine.Wake(b);
             return c;
         }
 
@@ -251,7 +251,7 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>Destroys every object of the scene and resets the clock, as loading a new scene does.</summary>
+        /// <summary>Destroys every object of the scene, as loading a new scene does.</summary>
         public static void Clear()
         {
             foreach (var go in scene.ToList()) Object.Destroy(go);
@@ -284,18 +284,18 @@ namespace UnityEngine
             if (!co.routine.MoveNext()) co.owner.coroutines.Remove(co);
         }
 
-        internal static void Wake(Behaviour b, bool enable)
+        internal static void Wake(Behaviour b)
         {
             if (!b.awoken) { b.awoken = true; Call(b, "Awake"); }
-            if (enable && b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) Call(b, "OnEnable");
+            if (b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) Call(b, "OnEnable");
         }
 
-        internal static void Activate(GameObject root, bool enable)
+        internal static void Activate(GameObject root)
         {
             if (!root.activeInHierarchy) return;
             foreach (var g in root.Tree().ToList())
                 if (g.activeInHierarchy)
-                    foreach (var b in g.components.OfType<Behaviour>().ToList()) Wake(b, true);
+                    foreach (var b in g.components.OfType<Behaviour>().ToList()) Wake(b);
         }
 
         internal static void Deactivate(GameObject root)
@@ -317,7 +317,7 @@ namespace UnityEngine
             return methods[(type, name)] = m;
         }
 
-        internal static void Call(Behaviour b, string method) => FindMethod(b.GetType(), method)?.Invoke(b, null);
+        internal static void Call(Behaviour b, string method) => FindMethod(b.GetType(), method)?.Invoke(b, BindingFlags.DoNotWrapExceptions, null, null, null);
 
         /// <summary>Copies a component's fields to its clone, pointing references into the cloned hierarchy.</summary>
         internal static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)

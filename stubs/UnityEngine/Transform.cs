@@ -39,7 +39,7 @@ namespace UnityEngine
             gameObject.inScene = p == null ? gameObject.inScene : p.gameObject.inScene;
             if (worldPositionStays) position = world;
             bool now = gameObject.activeInHierarchy;
-            if (!was && now) Engine.Activate(gameObject, true);
+            if (!was && now) Engine.Activate(gameObject);
             else if (was && !now)
             {
                 var keep = parent_; parent_ = null; Engine.scene.Add(gameObject);
