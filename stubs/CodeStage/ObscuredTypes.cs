@@ -9,7 +9,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
         public static implicit operator int(ObscuredInt value) { return value.value; }
         public static ObscuredInt operator ++(ObscuredInt x) { return new ObscuredInt(x.value + 1); }
-        public static ObscuredInt operator --(ObscuredInt x) { return new ObscuredInt(x.value - 1); }
 
         public override string ToString() { return value.ToString(); }
     }
