@@ -77,7 +77,6 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public const float PI = (float)Math.PI;
         public const float Rad2Deg = 57.29578f;
         public static float Floor(float f) => (float)Math.Floor(f);
         public static float Sin(float f) => (float)Math.Sin(f);
@@ -92,7 +91,6 @@ namespace UnityEngine
     {
         public static float deltaTime, unscaledDeltaTime, time, realtimeSinceStartup;
         public static float timeScale = 1f;
-        public static int frameCount;
     }
 
     public static class Random
@@ -102,13 +100,11 @@ namespace UnityEngine
         /// <summary>Integer range: max exclusive (a range of one number, min == max, gives min).</summary>
         public static int Range(int min, int max) => max <= min ? min : random.Next(min, max);
         public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
-        public static float value => (float)random.NextDouble();
     }
 
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
     }
 
@@ -119,7 +115,7 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => ints.TryGetValue(key, out var v) ? v : defaultValue;
     }
 
-    public enum KeyCode { None, Escape, Return, Space, UpArrow, DownArrow, LeftArrow, RightArrow }
+    public enum KeyCode { None, Escape }
 
     public struct Touch { public Vector2 position; }
 

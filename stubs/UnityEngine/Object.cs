@@ -265,7 +265,6 @@ namespace UnityEngine
             Time.deltaTime = seconds * Time.timeScale;
             Time.time += Time.deltaTime;
             Time.realtimeSinceStartup += seconds;
-            Time.frameCount++;
             var live = Live().ToList();
             foreach (var b in live) if (!b.started && Running(b)) { b.started = true; Call(b, "Start"); }
             foreach (var b in live) if (b.started && Running(b)) Call(b, "Update");
