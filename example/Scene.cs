@@ -96,6 +96,7 @@ public static class Scene
         boundary.transform.localPosition = new Vector3(0f, 0.5f, 0f);
         var box = boundary.AddComponent<BoxCollider2D>();
         box.size = new Vector2(4f, 5f);
+        box.isTrigger = true;
         boundary.AddComponent<DestroyByBoundary>();
         Obj("TouchPad", shooting).AddComponent<PlayerMove>().boundary = box;
 
@@ -131,6 +132,7 @@ public static class Scene
         var bullet = Engine.NewAsset("Bullet");
         bullet.AddComponent<SpriteRenderer>();
         bullet.AddComponent<Bullet>();
+        bullet.AddComponent<BoxCollider2D>().size = new Vector2(0.1f, 0.1f);
         var enemy = Engine.NewAsset("Enemy");
         enemy.AddComponent<SpriteRenderer>();
         enemy.AddComponent<Enemy>();

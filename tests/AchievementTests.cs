@@ -127,6 +127,23 @@ public class AchievementTests : SceneTest
     }
 
     [Fact]
+    public void The_panel_opens_again_when_a_recycled_row_throws_on_enable()
+    {
+        var panel = Find<PanelAchievement>("PanelAchievement");
+        Data.currentStageID = "stage001_001";
+        Data.SetFailedStage();
+        panel.Open();
+        panel.ShowCompleteList();
+        panel.Close();
+        Frames(1);
+        Clear("stage001_001", 1);
+        panel.Open();
+        Assert.Contains("ArgumentOutOfRangeException", output.ToString());
+        Assert.Equal(new[] { "ach002", "ach008", "ach009", "ach002", "ach008" }, panel.buttonAchievement.Select(r => r.currentAchieveID));
+        Assert.False(Data.backKeyManager.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void The_result_screen_shows_time_equipment_coins_and_achievement_gold()
     {
         Clear("stage001_001", 1, 95.5f);

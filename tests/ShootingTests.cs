@@ -222,24 +222,26 @@ public class ShootingTests : SceneTest
     }
 
     [Fact]
-    public void Bullets_leaving_the_boundary_go_back_to_the_pool()
+    public void Enemy_bullets_leaving_the_boundary_go_back_to_the_pool()
     {
         StartRun();
-        var boundary = Find<DestroyByBoundary>("Boundary");
-        var bullet = new GameObject("Bullet");
-        bullet.transform.SetParent(Data.shootingScene);
-        bullet.AddComponent<SpriteRenderer>().sortingOrder = -4;
-        var collider = bullet.AddComponent<BoxCollider2D>();
-        var other = new GameObject("Wall");
-        other.transform.SetParent(Data.shootingScene);
-        var wall = other.AddComponent<BoxCollider2D>();
-        wall.tag = "Wall";
-        typeof(DestroyByBoundary).GetMethod("OnTriggerExit2D", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(boundary, new object[] { wall });
-        Assert.True(other.activeSelf);
-        bullet.tag = "EnemyBullet";
-        typeof(DestroyByBoundary).GetMethod("OnTriggerExit2D", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(boundary, new object[] { collider });
-        Assert.Equal((false, 0), (bullet.activeSelf, bullet.GetComponent<SpriteRenderer>().sortingOrder));
-        Assert.Same(Data.poolManager, bullet.transform.parent);
+        Find<BoxCollider2D>("Boundary").size = new Vector2(3.6f, 4.6f);
+        Bullet Shoot(string tag)
+        {
+            var bullet = Object.Instantiate(Data.bulletPrefab, new Vector3(1.7f, 0f, 0f), Quaternion.identity).GetComponent<Bullet>();
+            bullet.transform.SetParent(Data.shootingScene, true);
+            bullet.GetComponent<SpriteRenderer>().sortingOrder = -4;
+            bullet.bulletSpeed = 0.01f;
+            bullet.tag = tag;
+            return bullet;
+        }
+        var enemyBullet = Shoot("EnemyBullet");
+        var other = Shoot("Untagged");
+        Frames(20);
+        Assert.InRange(enemyBullet.transform.position.x, 1.85f, 2f);
+        Assert.Equal((false, 0), (enemyBullet.gameObject.activeSelf, enemyBullet.GetComponent<SpriteRenderer>().sortingOrder));
+        Assert.Same(Data.poolManager, enemyBullet.transform.parent);
+        Assert.True(other.gameObject.activeSelf);
     }
 
     [Fact]

@@ -115,6 +115,7 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public Vector2 offset;
+        public bool isTrigger;
         public virtual Bounds bounds => new Bounds(transform.position + (Vector3)offset, Vector3.zero);
     }
 

@@ -267,6 +267,7 @@ namespace UnityEngine
             Time.realtimeSinceStartup += seconds;
             var live = Live().ToList();
             foreach (var b in live) if (!b.started && Running(b)) { b.started = true; Call(b, "Start"); }
+            Triggers();
             foreach (var b in live) if (b.started && Running(b)) Call(b, "Update");
             foreach (var mb in live.OfType<MonoBehaviour>().Where(m => m.gameObject.activeInHierarchy))
                 foreach (var co in mb.coroutines.ToList())
@@ -274,13 +275,35 @@ namespace UnityEngine
             Input.heldKeys.Clear();
         }
 
+        static HashSet<(Collider2D, Collider2D)> inside = new HashSet<(Collider2D, Collider2D)>();
+
+        /// <summary>The least of 2D physics the scene needs: a trigger's scripts get OnTriggerExit2D(other)
+        /// when a collider that was inside its box leaves it, both staying active.</summary>
+        static void Triggers()
+        {
+            var colliders = Live().OfType<Collider2D>().Where(c => c.enabled).ToHashSet();
+            var now = new HashSet<(Collider2D, Collider2D)>();
+            foreach (var t in colliders.Where(c => c.isTrigger))
+                foreach (var c in colliders.Where(c => c.gameObject != t.gameObject && Overlap(t.bounds, c.bounds))) now.Add((t, c));
+            foreach (var (t, c) in inside.Where(p => !now.Contains(p) && colliders.Contains(p.Item1) && colliders.Contains(p.Item2)).ToList())
+                foreach (var mb in t.gameObject.components.OfType<MonoBehaviour>().ToList())
+                    if (Running(mb) && c.gameObject.activeInHierarchy) Call(mb, "OnTriggerExit2D", c);
+            inside = now;
+        }
+
+        static bool Overlap(Bounds a, Bounds b) =>
+            a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y;
+
         internal static IEnumerable<Behaviour> Live() => scene.ToList().SelectMany(r => r.Tree())
             .Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Behaviour>().ToList());
         static bool Running(Behaviour b) => !b.destroyed && b.enabled && b.awoken && b.gameObject.activeInHierarchy;
 
         internal static void Step(Coroutine co)
         {
-            if (!co.routine.MoveNext()) co.owner.coroutines.Remove(co);
+            bool more;
+            try { more = co.routine.MoveNext(); }
+            catch (Exception e) { Log(e); more = false; }
+            if (!more) co.owner.coroutines.Remove(co);
         }
 
         internal static void Wake(Behaviour b)
@@ -316,7 +339,16 @@ namespace UnityEngine
             return methods[(type, name)] = m;
         }
 
-        internal static void Call(Behaviour b, string method) => FindMethod(b.GetType(), method)?.Invoke(b, BindingFlags.DoNotWrapExceptions, null, null, null);
+        /// <summary>Sends a message; as Unity does, an exception in it is logged and the caller goes on.</summary>
+        internal static void Call(Behaviour b, string method, params object[] args)
+        {
+            var m = args.Length == 0 ? FindMethod(b.GetType(), method) : b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            try { m?.Invoke(b, BindingFlags.DoNotWrapExceptions, null, args, null); }
+            catch (Exception e) { Log(e); }
+        }
+
+        static void Log(Exception e) => Console.WriteLine(string.Join(Environment.NewLine, (e.GetType().FullName + ": " + e.Message + Environment.NewLine + e.StackTrace)
+            .Split(Environment.NewLine).TakeWhile(l => !l.Contains("InvokeStub_") && !l.Contains(" UnityEngine.Engine."))));
 
         /// <summary>Copies a component's fields to its clone, pointing references into the cloned hierarchy.</summary>
         internal static void CopyFields(Object from, Object to, Dictionary<Object, Object> map)
