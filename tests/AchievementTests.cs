@@ -107,7 +107,7 @@ public class AchievementTests : SceneTest
         Assert.Equal(new[] { "ach002", "ach007", "ach008", "ach009", "ach002" }, rows.Select(r => r.currentAchieveID));
         Assert.Equal((Data.names["ach002"].text_e, "FA004", "1 / 3", 1f / 3f, ""),
             (rows[0].textTitle.text, rows[0].iconReward.sprite.name, rows[0].textProgress.text, rows[0].sliderProgress.value, rows[0].textRewardCount.text));
-        Assert.Equal(("cash001", "50"), (rows[1].iconReward.sprite.name, rows[1].textRewardCount.text));
+        Assert.Equal(("cash001", "50", "boss003"), (rows[1].iconReward.sprite.name, rows[1].textRewardCount.text, rows[2].iconReward.sprite.name));
 
         panel.grid.anchoredPosition = new Vector2(0f, 360f);
         panel.OnValueChanged(Vector2.zero);

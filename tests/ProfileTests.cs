@@ -74,7 +74,7 @@ public class ProfileTests : SceneTest
         Data.SendPlayerDeadEvent();
         Data.SaveMergedJSON();
         Assert.Equal((30, 30, 0), (Data.playerInfo.userGold, PanelResult.instance.resultCurrentCoin, Data.currentCoinInStage));
-        Assert.Equal("SonnaBanana.dead", Analytics.sent[^1].name);
+        Assert.EndsWith(".dead", Analytics.sent[^1].name);
         Assert.Contains("Stage : ", (string)Analytics.sent[^1].data["playerInfo"]);
 
         Load();

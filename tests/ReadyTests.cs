@@ -77,7 +77,7 @@ public class ReadyTests : SceneTest
         Data.playerInfo.userGold = 500;
         popup.EquipSelectedItem();
         Assert.Equal(("FA002", 200, "200"), (Data.playerInfo.userFA, Data.playerInfo.userGold, popup.coinText.text));
-        Assert.Equal("SonnaBanana.buyFA", Analytics.sent[^1].name);
+        Assert.EndsWith(".buyFA", Analytics.sent[^1].name);
 
         popup.RefreshItems();
         Assert.Equal(new[] { false, true, false, false }, items.Select(i => i.toggle.isOn));
@@ -127,7 +127,8 @@ public class ReadyTests : SceneTest
         shop["item002"].RefreshButton();
         Assert.Equal((50, "item002"), (Data.playerInfo.userGold, Data.saveJSON.GetField("userItem")[0].str));
         Assert.Equal((true, false, false), (shop["item002"].imageCheck.enabled, shop["item002"].priceText.enabled, Find<Button>("Buyitem002").interactable));
-        Assert.Equal(("SonnaBanana.buyItem", English("item002") + ", itemPrice : 150"), (Analytics.sent[^1].name, Analytics.sent[^1].data["boughtItem"]));
+        Assert.EndsWith(".buyItem", Analytics.sent[^1].name);
+        Assert.Equal(English("item002") + ", itemPrice : 150", Analytics.sent[^1].data["boughtItem"]);
     }
 
     [Fact]

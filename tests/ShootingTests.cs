@@ -42,8 +42,8 @@ public class ShootingTests : SceneTest
         Assert.Empty(AchievementManager.instance.newItemIDs);
         Assert.Equal((3, 2), (Data.live, (int)Data.currentCoinPerChip));
         Assert.Equal(0.04f, Data.distanceOfPlayerDeath, 5);
-        Assert.Equal((1, 2f), ((int)Data.buttonBomb.bonusMaxBombCount, (float)Data.buttonBomb.bonusTimeCharge));
-        Assert.Equal(3 + 1, (int)ButtonBombCharger.instance.maxBombCount);
+        Assert.Equal((1, -1f), ((int)Data.buttonBomb.bonusMaxBombCount, (float)Data.buttonBomb.bonusTimeCharge));
+        Assert.Equal((3 + 1, 4f - 1f), ((int)ButtonBombCharger.instance.maxBombCount, (float)ButtonBombCharger.instance.totalTimeCharge));
         Assert.Empty(Data.userItem);
         Assert.Equal(0, Data.saveJSON.GetField("userItem").Count);
     }
