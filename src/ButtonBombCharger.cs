@@ -55,21 +55,19 @@ public class ButtonBombCharger : MonoBehaviour, IPointerDownHandler {
 
 
 
-	/// <summary>
-	/// Bonus fields must be set before Awake runs, or the max count and charge time are computed
-	/// without them.
-	/// </summary>
 	public void Awake() {
-		bomb = DataManager.instance.bomb [DataManager.instance.playerInfo.userBomb];
-		maxBombCount = bomb.timeCount + (int)bonusMaxBombCount;
-		totalTimeCharge = bomb.timeCharge + bonusTimeCharge;
-
 		speechBalloonTextMesh = speechBalloon.GetComponentInChildren<TextMesh> ();
 
 		bombChargedEffect = DataManager.instance.playerObject.transform.Find ("BombChargedEffect").gameObject;
 	}
 
+	/// <summary>
+	/// Reads the equipped bomb and the bonuses again on each enable, so a new run takes them.
+	/// </summary>
 	public void OnEnable() {
+		bomb = DataManager.instance.bomb [DataManager.instance.playerInfo.userBomb];
+		maxBombCount = bomb.timeCount + (int)bonusMaxBombCount;
+		totalTimeCharge = bomb.timeCharge + bonusTimeCharge;
 		
 		button = gameObject.GetComponent<Button> ();
 		
@@ -116,8 +114,8 @@ public class ButtonBombCharger : MonoBehaviour, IPointerDownHandler {
 
 
 	/// <summary>
-	/// The remaining-count balloon only appears outside the god version; at zero or below it shows
-	/// "!!" in red instead of a number.
+	/// The remaining-count balloon only appears outside the god version; at zero or below, or once
+	/// the boss has gone mad, it shows "!!" in red instead of a number.
 	/// </summary>
 	public void OnClick() {
 
@@ -127,7 +125,7 @@ public class ButtonBombCharger : MonoBehaviour, IPointerDownHandler {
 			speechBalloonTextMesh.text = (maxBombCount - currentBombCount).ToString();
 			speechBalloonTextMesh.color = Color.black;
 
-			if (maxBombCount - currentBombCount <= 0) {
+			if (maxBombCount - currentBombCount <= 0 || maxBombCount == int.MaxValue) {
 				speechBalloonTextMesh.text = "!!";
 				speechBalloonTextMesh.color = Color.red;
 			}
@@ -155,8 +153,6 @@ public class ButtonBombCharger : MonoBehaviour, IPointerDownHandler {
 		timer = 0;
 		button.interactable = false;
 		buttonImage.fillAmount = 0;
-		// Resets the max count but not currentBombCount, so used bombs carry across resets.
-		maxBombCount = bomb.timeCount + (int)bonusMaxBombCount;
 		bombChargedEffect.SetActive (false);
 	}
 

@@ -109,9 +109,12 @@ public class ButtonBuyItem : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Cleared on disable but set again only in Start, so after re-enabling an owned item reads as
-	/// not owned until restarted.
+	/// Set again from the owned items whenever the button is enabled.
 	/// </summary>
+	public void OnEnable() {
+		hasIt = DataManager.instance.userItem.Contains (itemID);
+	}
+
 	public void OnDisable() {
 		hasIt = false;
 	}

@@ -183,6 +183,7 @@ public class DataManager : MonoBehaviour {
     public GameInfo gameInfo;
     public PlayerInfo playerInfo;
     public float totalClearTime;
+    float countedPlaytime;
     ObscuredBool _isGuestPlay = false;
     public bool isGuestPlay {
         get { return (bool)_isGuestPlay; }
@@ -244,6 +245,9 @@ public class DataManager : MonoBehaviour {
         gameInfo = gameObject.AddComponent<GameInfo> ();
         playerInfo = new PlayerInfo ();
         //load data from CSV
+        // The tables write a decimal point, so their numbers are read with the invariant culture.
+        var deviceCulture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
         GetGameInfoFromCSV ();
         //Names > Descriptions > Terms
         GetNamesFromCSV ();
@@ -267,6 +271,7 @@ public class DataManager : MonoBehaviour {
         GetStageInfoFromCSV ();
 
         GetItemFromCSV ();
+        System.Globalization.CultureInfo.CurrentCulture = deviceCulture;
 
         Application.targetFrameRate = 100;
 
@@ -430,8 +435,6 @@ public class DataManager : MonoBehaviour {
                 } else if (fields [j].StartsWith ("wholeMove")) {
                     temp.patternMove.Add (csvTable [i] [j]);
                 } else if (fields [j].StartsWith ("wholeTime")) {
-                    // float.Parse uses the current culture, so a decimal point in the CSV can fail
-                    // to parse or be misread on devices whose locale uses a comma.
                     temp.patternTime.Add (float.Parse (csvTable [i] [j]));
                 }
             }
@@ -1172,9 +1175,9 @@ public class DataManager : MonoBehaviour {
     public void SetPlayerDataToJson () {
         JSONObject playerInfoJSON = new JSONObject (JSONObject.Type.OBJECT);
 
-        // Adds the seconds since app start to the running total each time this is called, so
-        // calling it more than once in one session adds the same startup time again.
-        playerInfo.totalPlaytime += Time.realtimeSinceStartup;
+        // Adds only the seconds not yet counted by an earlier save in this session.
+        playerInfo.totalPlaytime += Time.realtimeSinceStartup - countedPlaytime;
+        countedPlaytime = Time.realtimeSinceStartup;
 
         playerInfoJSON.AddField ("userID", playerInfo.userID);
         playerInfoJSON.AddField ("userName", playerInfo.userName);
@@ -1543,8 +1546,8 @@ public class DataManager : MonoBehaviour {
 
     /// <summary>
     /// Resets run state for a new run. The default final action and bomb are set first, and pending
-    /// achievement rewards then override them or add items. The userItem.Clear further down also
-    /// removes any ITEM rewards added here.
+    /// achievement rewards then override them or add items. userItem is cleared before that, so
+    /// ITEM rewards added here stay for CalculateBuff.
     /// </summary>
     public void ResetPlayerEquip () {
         isPlayerInvincible = false;
@@ -1557,6 +1560,7 @@ public class DataManager : MonoBehaviour {
         if(isGodVersion)
              playerInfo.userFA = "FA003";
         playerInfo.userBomb = "bomb001";
+        userItem.Clear();
 
         if (AchievementManager.instance.newItemIDs != null && AchievementManager.instance.newItemIDs.Count > 0) {
             for (int i = 0; i < AchievementManager.instance.newItemIDs.Count; i++) {
@@ -1583,9 +1587,9 @@ public class DataManager : MonoBehaviour {
         currentStageID = bossInfo[currentBossID].stageStart;
         currentCoinPerChip = 1;
         clearedStageCount = 0;
-        userItem.Clear();
         buttonBomb.bonusTimeCharge = 0f;
         buttonBomb.bonusMaxBombCount = 0;
+        buttonBomb.currentBombCount = 0;
         // The continue cost goes back to the CSV base price for each new run.
         costForContinue = gameInfo.continuePrice;
     }

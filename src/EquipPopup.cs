@@ -118,11 +118,9 @@ public class EquipPopup : MonoBehaviour
 
 					// Send payment event
 					string eventName = "SonnaBanana.buyFA";
-					// The event logs coins collected in the current stage, not the player's
-					// remaining gold.
 					Analytics.CustomEvent(eventName, new Dictionary<string, object>
 					{
-						{"currentBanana", DataManager.instance.currentCoinInStage},
+						{"currentBanana", DataManager.instance.playerInfo.userGold},
 						{"boughtFA", DataManager.instance.names[DataManager.instance.finalAction[currentItem].faName].text_k},
 						{"price", DataManager.instance.finalAction[currentItem].priceGold}
 					});
@@ -142,7 +140,7 @@ public class EquipPopup : MonoBehaviour
 					string eventName = "SonnaBanana.buyBomb";
 					Analytics.CustomEvent(eventName, new Dictionary<string, object>
 					{
-						{"currentBanana", DataManager.instance.currentCoinInStage},
+						{"currentBanana", DataManager.instance.playerInfo.userGold},
 						{"boughtBomb", DataManager.instance.names[DataManager.instance.bomb[currentItem].name].text_k},
 						{"price", DataManager.instance.bomb[currentItem].priceGold}
 					});

@@ -53,13 +53,11 @@ public class PanelAchievement : MonoBehaviour
 				{
 					buttonAchievement[i].gameObject.SetActive(true);
 
-					// Wraps only once; if topIndex + i is two or more lengths past the end, the
-					// index goes out of range.
 					int index = topIndex + i;
 
 					if(index >= AchievementManager.instance.achievement.Count)
 					{
-						index -= AchievementManager.instance.achievement.Count;
+						index %= AchievementManager.instance.achievement.Count;
 					} 
 
 					if(index < 0)

@@ -124,6 +124,11 @@ public class AchievementTests : SceneTest
         Assert.Equal(("1 / 1", 1f), (panel.buttonAchievement[0].textProgress.text, panel.buttonAchievement[0].sliderProgress.value));
         panel.Close();
         Assert.False(Find("PanelAchievement").activeSelf);
+
+        Clear("stage001_002", 1);
+        Fail("stage002_001", 3);
+        panel.Open();
+        Assert.Equal(new[] { "ach002", "ach007", "ach002", "ach007", "ach002" }, panel.buttonAchievement.Select(r => r.currentAchieveID));
     }
 
     [Fact]

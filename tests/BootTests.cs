@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -17,6 +18,15 @@ public class BootTests : SceneTest
         Assert.Equal(100, Application.targetFrameRate);
         Assert.Equal("FA001", Data.finalAction["FA001"].faImage.name);
         Assert.DoesNotContain("Error", output.ToString());
+
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+        try
+        {
+            Load();
+            Assert.Equal((0.05f, "fr-FR"), (Data.gameInfo.defaultHit, CultureInfo.CurrentCulture.Name));
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Theory]

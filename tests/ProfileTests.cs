@@ -33,6 +33,12 @@ public class ProfileTests : SceneTest
         Assert.Equal(new[] { "item002" }, Data.userItem);
         Assert.True(Data.finalAction["FA004"].isUnlock);
         Assert.False(Data.bossInfo["boss003"].isUnlock);
+
+        Data.SetPlayerDataToJson();
+        float counted = Data.playerInfo.totalPlaytime;
+        Frames(120);
+        Data.SetPlayerDataToJson();
+        Assert.Equal(counted + 2f, Data.playerInfo.totalPlaytime, 2);
     }
 
     [Fact]

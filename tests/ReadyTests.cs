@@ -78,6 +78,7 @@ public class ReadyTests : SceneTest
         popup.EquipSelectedItem();
         Assert.Equal(("FA002", 200, "200"), (Data.playerInfo.userFA, Data.playerInfo.userGold, popup.coinText.text));
         Assert.EndsWith(".buyFA", Analytics.sent[^1].name);
+        Assert.Equal(200, Analytics.sent[^1].data["currentBanana"]);
 
         popup.RefreshItems();
         Assert.Equal(new[] { false, true, false, false }, items.Select(i => i.toggle.isOn));
@@ -129,6 +130,11 @@ public class ReadyTests : SceneTest
         Assert.Equal((true, false, false), (shop["item002"].imageCheck.enabled, shop["item002"].priceText.enabled, Find<Button>("Buyitem002").interactable));
         Assert.EndsWith(".buyItem", Analytics.sent[^1].name);
         Assert.Equal(English("item002") + ", itemPrice : 150", Analytics.sent[^1].data["boughtItem"]);
+
+        Find("PanelShop").SetActive(false);
+        Find("PanelShop").SetActive(true);
+        shop["item002"].RefreshButton();
+        Assert.Equal((true, false), (shop["item002"].imageCheck.enabled, Find<Button>("Buyitem002").interactable));
     }
 
     [Fact]

@@ -41,7 +41,7 @@ public class ShootingTests : SceneTest
         Assert.Equal(("FA001", "bomb002", "stage002_001", 100), (Data.playerInfo.userFA, Data.playerInfo.userBomb, Data.currentStageID, Data.costForContinue));
         Assert.Empty(AchievementManager.instance.newItemIDs);
         Assert.Equal((3, 2), (Data.live, (int)Data.currentCoinPerChip));
-        Assert.Equal(0.04f, Data.distanceOfPlayerDeath, 5);
+        Assert.Equal(0.05f * 0.8f * 0.9f, Data.distanceOfPlayerDeath, 5);
         Assert.Equal((1, -1f), ((int)Data.buttonBomb.bonusMaxBombCount, (float)Data.buttonBomb.bonusTimeCharge));
         Assert.Equal((3 + 1, 4f - 1f), ((int)ButtonBombCharger.instance.maxBombCount, (float)ButtonBombCharger.instance.totalTimeCharge));
         Assert.Empty(Data.userItem);
@@ -95,13 +95,24 @@ public class ShootingTests : SceneTest
     }
 
     [Fact]
-    public void Once_the_bombs_are_used_up_the_boss_goes_mad_except_in_the_god_version()
+    public void Once_the_bombs_are_used_up_the_boss_goes_mad_once_a_run_except_in_the_god_version()
     {
         StartRun();
         EnterShotAction(0);
-        ButtonBombCharger.instance.currentBombCount = ButtonBombCharger.instance.maxBombCount;
+        var charger = ButtonBombCharger.instance;
+        charger.currentBombCount = charger.maxBombCount;
         Frames(130);
-        Assert.Equal(int.MaxValue, (int)ButtonBombCharger.instance.maxBombCount);
+        Assert.Equal(int.MaxValue, (int)charger.maxBombCount);
+        charger.OnClick();
+        Assert.Equal(("!!", int.MaxValue), (Find<TextMesh>("BalloonText").text, (int)charger.maxBombCount));
+
+        Find("ShootingScene").SetActive(false);
+        Data.ResetPlayerEquip();
+        Data.playerInfo.userBomb = "bomb002";
+        Data.userItem.Add("item003");
+        Data.CalculateBuff();
+        Find("ShootingScene").SetActive(true);
+        Assert.Equal(("bomb002", 0, 3 + 1, 4f - 1f), (Find<Image>("ButtonBomb").sprite.name, (int)charger.currentBombCount, (int)charger.maxBombCount, (float)charger.totalTimeCharge));
 
         Load();
         Data.isGodVersion = true;
