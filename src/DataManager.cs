@@ -1243,6 +1243,7 @@ public class DataManager : MonoBehaviour {
         GetUnlockedItem();
 
         totalCoin = playerInfo.userGold;
+        Application.targetFrameRate = playerInfo.targetFramerate;
 
         // The wait comes after every read, so it does not hold anything back.
         yield return new WaitUntil (() => saveJSON != null);
@@ -1700,7 +1701,7 @@ public class DataManager : MonoBehaviour {
     /// shutdown and nothing else would save later.
     /// </summary>
     void OnApplicationQuit () {
-        SaveMergedJSON ();
+        SetPlayerDataToJson ();
         foreach (ProcessThread tempThread in Process.GetCurrentProcess ().Threads) {
             tempThread.Dispose ();
         }

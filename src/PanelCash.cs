@@ -38,10 +38,14 @@ public class PanelCash : MonoBehaviour
         panelCashFSM = GetComponent<PlayMakerFSM>();
     }
 
+    public void OnEnable()
+    {
+        StartCoroutine(WaitForEscape());
+    }
+
     public void Start()
     {
         Initialize();
-        StartCoroutine(WaitForEscape());
     }
 
     public IEnumerator WaitForEscape()

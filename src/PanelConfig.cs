@@ -33,6 +33,7 @@ public class PanelConfig : MonoBehaviour
             textDesc.text = "Terms=googleComment";
         else
             textDesc.text = "Terms=guestComment";
+        textFramerate.text = Application.targetFrameRate.Equals(100) ? "Terms=optionFrameBtn01" : "Terms=optionFrameBtn02";
 
         configTextConverter.ConvertText();
         StartCoroutine(WaitForEscape());

@@ -52,7 +52,7 @@ public class ShotAction : FsmStateAction
             return;
         }
 		if (_pattern != null && _pattern.Count > 0) {
-            _patternNum = UnityEngine.Random.Range(0, (_pattern.Count) - 1);
+            _patternNum = UnityEngine.Random.Range(0, _pattern.Count);
             // A forced number takes effect once and is reset to -1.
             if (forceNextPatternNumber.Value > -1) {
                 _patternNum = forceNextPatternNumber.Value;
@@ -141,11 +141,11 @@ public class ShotAction : FsmStateAction
                 angle1 = _currentShot.shotAngle;
             }
 			// After the last step, a new pattern is drawn and the sequence starts over.
-			if (_sequenceNum >= _currentPattern.patternShot.Count - 1) {
+			else if (_sequenceNum >= _currentPattern.patternShot.Count - 1) {
 				_sequenceNum = 0;
 	            _timer = 0;
 
-                _patternNum = UnityEngine.Random.Range(0, (_pattern.Count) - 1);
+                _patternNum = UnityEngine.Random.Range(0, _pattern.Count);
                 if (forceNextPatternNumber.Value > -1) {
                     _patternNum = forceNextPatternNumber.Value;
                     forceNextPatternNumber.Value = -1;

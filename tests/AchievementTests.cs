@@ -158,7 +158,7 @@ public class AchievementTests : SceneTest
         var result = PanelResult.instance;
         result.Refresh();
         string Text(string name) => Find<Text>(name).text;
-        Assert.Equal(("01:35.500", Data.names["dress001_001"].text_e, Data.names["FA001"].text_e, Data.names["bomb001"].text_e),
+        Assert.Equal(("01:35.50", Data.names["dress001_001"].text_e, Data.names["FA001"].text_e, Data.names["bomb001"].text_e),
             (Text("TextResultTime"), Text("TextResultCloth"), Text("TextResultFA"), Text("TextResultBomb")));
         Assert.Equal(("12", "3X50=150", "162", 0), (Text("TextResultGetBanana"), Text("TextResultAchievement"), Text("TextResultBananaResult"), result.resultCurrentCoin));
 

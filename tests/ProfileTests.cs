@@ -47,12 +47,14 @@ public class ProfileTests : SceneTest
         var start = new ProcessStartInfo("dotnet", new[] { typeof(Scene).Assembly.Location, save }) { RedirectStandardInput = true, RedirectStandardOutput = true };
         using (var process = Process.Start(start))
         {
+            process.StandardInput.WriteLine("DataManager totalCoin 500");
             process.StandardInput.WriteLine("Buyitem003 Purchase");
             process.StandardInput.WriteLine("quit");
             process.StandardOutput.ReadToEnd();
             process.WaitForExit();
         }
-        Assert.Equal("item003", new JSONObject(File.ReadAllText(SaveFile)).GetField("userItem")[0].str);
+        var saved = new JSONObject(File.ReadAllText(SaveFile));
+        Assert.Equal(("item003", 300L), (saved.GetField("userItem")[0].str, saved.GetField("playerInfo").GetField("userGold").i));
     }
 
     [Fact]

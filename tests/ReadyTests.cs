@@ -171,6 +171,9 @@ public class ReadyTests : SceneTest
         Assert.True(Find("BackKeyManager").activeSelf);
         var saved = new JSONObject(File.ReadAllText(Path.Combine(save, "save.json"))).GetField("playerInfo");
         Assert.Equal((1.75f, false, 60L), (saved.GetField("controlSensitivity").f, saved.GetField("enableSE").b, saved.GetField("targetFramerate").i));
+        Load();
+        Find<PanelConfig>("PanelConfig").Open();
+        Assert.Equal((60, Data.terms["optionFrameBtn02"].text_e), (Application.targetFrameRate, Find<PanelConfig>("PanelConfig").textFramerate.text));
     }
 
     [Fact]

@@ -77,6 +77,9 @@ public class ShootingTests : SceneTest
         Assert.All(Fired(), b => Assert.Equal("EnemyBullet", b.tag));
         Assert.Contains(Fired(), b => b.bulletID == "bullet001" && b.GetComponent<SpriteRenderer>().sprite.name == "bullet_red");
         Assert.True(Find("Boss").transform.position.x < -0.2f);
+
+        var drawn = Enumerable.Range(0, 60).Select(i => EnterShotAction(-1).currentPatternNumber.Value).ToList();
+        Assert.Contains(Data.stageInfo[Data.currentStageID].pattern.Count - 1, drawn);
     }
 
     [Fact]
@@ -101,8 +104,9 @@ public class ShootingTests : SceneTest
         EnterShotAction(0);
         var charger = ButtonBombCharger.instance;
         charger.currentBombCount = charger.maxBombCount;
-        Frames(130);
+        Frames(150);
         Assert.Equal(int.MaxValue, (int)charger.maxBombCount);
+        Assert.Contains(Fired(), b => b.bulletID == "bullet003");
         charger.OnClick();
         Assert.Equal(("!!", int.MaxValue), (Find<TextMesh>("BalloonText").text, (int)charger.maxBombCount));
 

@@ -43,6 +43,11 @@ public class StoreTests : SceneTest
         Frames(1);
         Assert.False(Find("PanelCash").activeSelf);
         Assert.True(Find("BackKeyManager").activeSelf);
+        cash.Open();
+        Frames(1);
+        Input.Hold(KeyCode.Escape);
+        Frames(1);
+        Assert.False(Find("PanelCash").activeSelf);
     }
 
     [Fact]
