@@ -36,7 +36,6 @@ namespace HutongGames.PlayMaker
         public FsmGameObject GetFsmGameObject(string name) => Variable<FsmGameObject>(name);
         public FsmFloat GetFsmFloat(string name) => Variable<FsmFloat>(name);
         public FsmVector2 GetFsmVector2(string name) => Variable<FsmVector2>(name);
-        public FsmInt GetFsmInt(string name) => Variable<FsmInt>(name);
 
         T Variable<T>(string name) where T : NamedVariable, new()
         {
