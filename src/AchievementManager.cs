@@ -90,8 +90,8 @@ public class AchievementManager : MonoBehaviour
             achievementCompletedJSON = DataManager.instance.saveJSON.GetField("achievementCompleted");
         }
 
-        // Entries already saved as completed move to the front of achievement_complete and leave
-        // the pending list. The break is needed because RemoveAt shifts the indices under j.
+        // Entries already saved as completed join achievement_complete in their saved order and
+        // leave the pending list. The break is needed because RemoveAt shifts the indices under j.
         for(int i = 0; i < achievementCompletedJSON.list.Count; i++)
         {
             for(int j = 0; j < achievement.Count; j++)
@@ -107,7 +107,7 @@ public class AchievementManager : MonoBehaviour
                         achievementProgressJSON.RemoveField(achievement[j].achieveID);
                     }
 
-                    achievement_complete.Insert(0, achievement[j]);
+                    achievement_complete.Add(achievement[j]);
                     achievement.RemoveAt(j);
                     break;
                 }

@@ -63,10 +63,10 @@ public class Bullet : MonoBehaviour
 		x += bulletSpeed * Mathf.Cos(rad) * Time.timeScale * frameSync;
 		y += bulletSpeed * Mathf.Sin(rad) * Time.timeScale * frameSync;
 
-		// The angle and speed rates are per frame and not scaled by frameSync, so curves tighten
-		// at higher frame rates.
-		bulletAngle += bulletAngleRate * Time.timeScale;
-		bulletSpeed += bulletSpeedRate * Time.timeScale;
+		// The angle and speed rates are per 60 fps frame too, so curves keep their shape at any
+		// frame rate.
+		bulletAngle += bulletAngleRate * Time.timeScale * frameSync;
+		bulletSpeed += bulletSpeedRate * Time.timeScale * frameSync;
 
 		transform.position = new Vector2(x, y);
 		transform.eulerAngles = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, rad * Mathf.Rad2Deg);
@@ -122,6 +122,9 @@ public class Bullet : MonoBehaviour
 	/// </summary>
 	public float GetMyShipAngle(float x, float y)
 	{
+		// 플레이어가 없으면 방향을 유지
+		if(playerTransform == null)
+			return bulletAngle;
 		// Returns turns, not radians, to match bulletAngle; a player straight to the right gives
 		// 0.
 		return Mathf.Atan2(playerTransform.position.y - y, playerTransform.position.x - x) / PI / 2f;
@@ -132,6 +135,9 @@ public class Bullet : MonoBehaviour
 	/// </summary>
 	public bool IsHit(float threshold = 0.3f)
 	{
+		// 플레이어가 없으면 맞지 않음
+		if(playerTransform == null)
+			return false;
 		distanceX = playerTransform.position.x - transform.position.x;
 		distanceY = playerTransform.position.y - transform.position.y;
 

@@ -34,8 +34,8 @@ public class ButtonAchievement : MonoBehaviour
         switch(achievementMode)
         {
             case ACHIEVEMENT_MODE.INCOMPLETE:
-            // If the ID is not found, currentAchieveIndex keeps its previous value, so the row
-            // shows whatever entry that index held.
+            // A row whose ID is not in this list (e.g. a completed entry) is left untouched.
+            currentAchieveIndex = -1;
             for(int i = 0; i < AchievementManager.instance.achievement.Count; i++)
             {
                 if(AchievementManager.instance.achievement[i].achieveID.Equals(currentAchieveID))
@@ -44,6 +44,7 @@ public class ButtonAchievement : MonoBehaviour
                     break;
                 }
             }
+            if (currentAchieveIndex < 0) return;
 
             // An icon whose name matches the reward ID wins and ends the search. For gold rewards
             // "cash001" is taken but the search continues, so a later ID match still overrides it.
@@ -73,6 +74,7 @@ public class ButtonAchievement : MonoBehaviour
             textProgress.text = string.Format("{0} / {1}", Mathf.Clamp(AchievementManager.instance.achievement[currentAchieveIndex].currentValue, 0, AchievementManager.instance.achievement[currentAchieveIndex].maxValue), AchievementManager.instance.achievement[currentAchieveIndex].maxValue);
             break;
             case ACHIEVEMENT_MODE.COMPLETE:
+            currentAchieveIndex = -1;
             for(int i = 0; i < AchievementManager.instance.achievement_complete.Count; i++)
             {
                 if(AchievementManager.instance.achievement_complete[i].achieveID.Equals(currentAchieveID))
@@ -81,6 +83,7 @@ public class ButtonAchievement : MonoBehaviour
                     break;
                 }
             }
+            if (currentAchieveIndex < 0) return;
             for (int i = 0; i < DataManager.instance.buttons.Length; i++)
             {
                 if (AchievementManager.instance.achievement_complete[currentAchieveIndex].achieveRewardID != null && AchievementManager.instance.achievement_complete[currentAchieveIndex].achieveRewardID.Equals(DataManager.instance.buttons[i].name))

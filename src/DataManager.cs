@@ -571,7 +571,7 @@ public class DataManager : MonoBehaviour {
                         temp.shotType = SHOT_TYPE.SPIRAL;
                     } else if (csvTable [i] [j] == "MULTIPLESPIRAL" || csvTable [i] [j] == "multiplespiral") {
                         temp.shotType = SHOT_TYPE.MULTIPLESPIRAL;
-                    } else if (csvTable [i] [j] == "INTERVALMULTIPLESPIRAL" || csvTable [i] [j] == "invervalmultiplespiral") {
+                    } else if (csvTable [i] [j] == "INTERVALMULTIPLESPIRAL" || csvTable [i] [j] == "intervalmultiplespiral") {
                         temp.shotType = SHOT_TYPE.INTERVALMULTIPLESPIRAL;
                     } else if (csvTable [i] [j] == "BIDIRECTIONALSPIRAL" || csvTable [i] [j] == "bidirectionalspiral") {
                         temp.shotType = SHOT_TYPE.BIDIRECTIONALSPIRAL;
@@ -748,9 +748,8 @@ public class DataManager : MonoBehaviour {
                 else if (fields[j] == "clearImage")
                     temp.clearImage = csvTable[i][j];
                 else if (fields[j].StartsWith ("pattern")) {
-                    // The inner loop reads from j up to the end of the row, but the outer loop
-                    // keeps going, so a later column that is also named pattern adds its cells
-                    // again.
+                    // The inner loop takes every cell from j to the end of the row, so reading
+                    // stops there and a later column that is also named pattern is not read again.
                     for (int k = j; k < csvTable[i].Length; k++) {
                         pattern = new Pattern();
                         // The new Pattern created above is replaced straight away; the list holds
@@ -760,6 +759,7 @@ public class DataManager : MonoBehaviour {
                         pattern = patterns[csvTable[i][k]];
                         temp.pattern.Add(pattern);
                     }
+                    break;
                 }
             }
             stageInfo.Add(tempID, temp);

@@ -51,7 +51,9 @@ public class PanelAchievement : MonoBehaviour
 
 				for(int i = 0; i < buttonAchievement.Count; i++)
 				{
-					buttonAchievement[i].gameObject.SetActive(true);
+					// With nothing pending there is no entry to show, so the rows are hidden.
+					buttonAchievement[i].gameObject.SetActive(AchievementManager.instance.achievement.Count > 0);
+					if(AchievementManager.instance.achievement.Count == 0) continue;
 
 					int index = topIndex + i;
 
@@ -129,7 +131,7 @@ public class PanelAchievement : MonoBehaviour
 		SoundManager.instance.Play("ui_no", false, false, 1f);
 
 		topIndex = 0;
-		grid.anchoredPosition = Vector2.zero;
+		ResetButtonPositions();
 		DataManager.instance.backKeyManager.gameObject.SetActive(backKeyManagerIsAvailable);
 
 		panelAchievementFSM.Fsm.Event("hide");

@@ -42,7 +42,7 @@ public class PanelResult : MonoBehaviour
 
         TimeSpan ts = TimeSpan.FromSeconds(DataManager.instance.totalClearTime);
         textResultTime.text = DataManager.instance.totalClearTime.Equals(0f) ? "Terms=stageFail" :
-            string.Format("{0:D2}:{1:D2}.{2:D2}", ts.Minutes, ts.Seconds, ts.Milliseconds / 10);
+            string.Format("{0:D2}:{1:D2}.{2:D2}", (int)ts.TotalMinutes, ts.Seconds, ts.Milliseconds / 10);
         if (!DataManager.instance.currentStageID.Equals(String.Empty))
         {
             textResultCloth.text = string.Format("Names={0}", 

@@ -67,6 +67,7 @@ public class PanelSelectBoss : MonoBehaviour, IDragHandler
 
         if (string.IsNullOrEmpty(DataManager.instance.currentBossID))
             DataManager.instance.currentBossID = "boss002";
+        selectedBossIndex = bossIDs.IndexOf(DataManager.instance.currentBossID);
 
         illustShadow.texture = Resources.Load<Texture>(DataManager.instance.DRESS_IMAGE_PATH + DataManager.instance.bossInfo[DataManager.instance.currentBossID].bossShadow);
 
@@ -181,11 +182,12 @@ public class PanelSelectBoss : MonoBehaviour, IDragHandler
     public void OnDisable()
     {
         stageIDs.Clear();
+        this.isSwiped = false;
     }
 
     public void OnDrag(PointerEventData eventData)
     {
-        if (this.isSwiped)
+        if (this.isSwiped || bossIDs.Count < 2)
             return;
 
         if (eventData.delta.x < -5f)

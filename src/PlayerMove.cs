@@ -53,7 +53,12 @@ public class PlayerMove : MonoBehaviour, IDragHandler, IBeginDragHandler, IMoveH
 
         if (Application.isMobilePlatform)
         {
-            pressPosition = Input.GetTouch(pointerID).position;
+            // pointerID is a finger ID, not an index into the touches
+            for (int i = 0; i < Input.touchCount; i++)
+            {
+                if (Input.GetTouch(i).fingerId == pointerID)
+                    pressPosition = Input.GetTouch(i).position;
+            }
         }    
         else
         {

@@ -69,7 +69,7 @@ public class ShotAction : FsmStateAction
 			angle1 = _currentShot.shotAngle;
 		}
 		else {
-			Debug.LogError("Pattern is not initialized. _pattern.Count : " + _pattern.Count);
+			Debug.LogError("Pattern is not initialized. _pattern.Count : " + _pattern?.Count);
 		}
 
 		if (DataManager.instance.shootingScene == null) {
@@ -100,10 +100,10 @@ public class ShotAction : FsmStateAction
         _timer += Time.deltaTime;
 		_shotTimer += Time.deltaTime;
 
-		Move(_currentMove, _shotObject, _currentPattern.patternTime[_sequenceNum]);
 		if (_currentShot == null || _currentMove == null) {
 			return;
 		}
+		Move(_currentMove, _shotObject, _currentPattern.patternTime[_sequenceNum]);
 
 		// Aimed shots point at the player again every frame, replacing any angle the spiral cases
 		// built up.

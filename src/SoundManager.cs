@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 public class SoundManager : MonoBehaviour
 {
@@ -8,6 +9,8 @@ public class SoundManager : MonoBehaviour
     public AudioSource currentBGM;
     public string BGM_PATH = "Sounds/BGM/";
     public string SOUND_PATH = "Sounds/Effect/";
+    // 사운드별 재생 횟수: 마지막 재생의 코루틴만 사운드를 끈다
+    private Dictionary<Transform, int> playCounts = new Dictionary<Transform, int>();
 
     public static SoundManager instance
     {
@@ -53,7 +56,7 @@ public class SoundManager : MonoBehaviour
             if (allChildren[i].name.Equals(soundID))
             {
                 int x = allChildren[i].gameObject.layer;
-                if (x.Equals(21))
+                if (x.Equals(21) || x.Equals(22))
                 {
                     soundTransform = allChildren[i];
                     break;
@@ -92,9 +95,13 @@ public class SoundManager : MonoBehaviour
         targetAudioSource.pitch = pitch;
         targetAudioSource.Stop();
         targetAudioSource.Play();
+        int playCount;
+        playCounts.TryGetValue(soundTransform, out playCount);
+        playCounts[soundTransform] = ++playCount;
 
-        yield return new WaitForSeconds((float)targetAudioSource.clip.samples / (float)targetAudioSource.clip.frequency);
-        soundTransform.gameObject.SetActive(false);
+        yield return new WaitForSeconds((float)targetAudioSource.clip.samples / (float)targetAudioSource.clip.frequency / pitch);
+        if (playCounts[soundTransform] == playCount)
+            soundTransform.gameObject.SetActive(false);
     }
 
     // BGM 재생
@@ -160,6 +167,8 @@ public class SoundManager : MonoBehaviour
 
         for (int i = 0; i < bgmAudioSources.Length; i++)
         {
+            if (bgmAudioSources[i].gameObject.layer.Equals(20))
+                continue;
             bgmAudioSources[i].Stop();
             if (bgmAudioSources[i].gameObject.layer.Equals(21))
             {

@@ -32,6 +32,8 @@ public class TextConverter : MonoBehaviour
             }
             this.textType = _text.text.Substring(0, 5);
             this.ID = _text.text.Substring(6);
+            // An ID or a language that no branch matches keeps the text as it is.
+            this.tempText = _text.text;
 
             switch (this.textType)
             {

@@ -16,7 +16,7 @@ public class UnscaledTimeParticle : MonoBehaviour
         frame = 0f;
         while (true)
         {
-            GetComponent<ParticleSystem>().Simulate(frame, true, false);
+            GetComponent<ParticleSystem>().Simulate(frame, true, true);
             frame += Time.unscaledDeltaTime / 2f;
 
             yield return new WaitWhile(() => frame >= GetComponent<ParticleSystem>().main.duration);

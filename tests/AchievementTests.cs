@@ -129,10 +129,18 @@ public class AchievementTests : SceneTest
         Fail("stage002_001", 3);
         panel.Open();
         Assert.Equal(new[] { "ach002", "ach007", "ach002", "ach007", "ach002" }, panel.buttonAchievement.Select(r => r.currentAchieveID));
+
+        panel.grid.anchoredPosition = new Vector2(0f, 720f);
+        panel.OnValueChanged(Vector2.zero);
+        panel.Close();
+        panel.Open();
+        panel.grid.anchoredPosition = new Vector2(0f, 360f);
+        panel.OnValueChanged(Vector2.zero);
+        Assert.Equal(1, panel.topIndex);
     }
 
     [Fact]
-    public void The_panel_opens_again_when_a_recycled_row_throws_on_enable()
+    public void Reopened_rows_of_completed_entries_stay_quiet_and_hide_once_nothing_is_pending()
     {
         var panel = Find<PanelAchievement>("PanelAchievement");
         Data.currentStageID = "stage001_001";
@@ -143,9 +151,19 @@ public class AchievementTests : SceneTest
         Frames(1);
         Clear("stage001_001", 1);
         panel.Open();
-        Assert.Contains("ArgumentOutOfRangeException", output.ToString());
         Assert.Equal(new[] { "ach002", "ach008", "ach009", "ach002", "ach008" }, panel.buttonAchievement.Select(r => r.currentAchieveID));
         Assert.False(Data.backKeyManager.gameObject.activeSelf);
+
+        panel.Close();
+        Clear("stage001_001", 2);
+        Clear("stage001_002", 1);
+        Fail("stage002_001", 3);
+        panel.Open();
+        Assert.Empty(Manager.achievement);
+        Assert.DoesNotContain(panel.buttonAchievement, r => r.gameObject.activeSelf);
+        panel.ShowCompleteList();
+        Assert.Equal(5, panel.buttonAchievement.Count(r => r.gameObject.activeSelf));
+        Assert.DoesNotContain("Exception", output.ToString());
     }
 
     [Fact]

@@ -36,6 +36,13 @@ public class ReadyTests : SceneTest
         Frames(31);
         panel.OnDrag(new PointerEventData { delta = new Vector2(3f, 0f) });
         Assert.Equal("boss002", Data.currentBossID);
+
+        panel.OnDrag(new PointerEventData { delta = new Vector2(10f, 0f) });
+        Assert.Equal("boss001", Data.currentBossID);
+        Find("PanelSelectBoss").SetActive(false);
+        Find("PanelSelectBoss").SetActive(true);
+        panel.OnDrag(new PointerEventData { delta = new Vector2(10f, 0f) });
+        Assert.Equal("boss002", Data.currentBossID);
     }
 
     [Fact]
@@ -52,8 +59,13 @@ public class ReadyTests : SceneTest
         Data.bossInfo["boss002"].isUnlock = false;
         panel.Refresh();
         panel.NextBoss();
+        panel.OnDrag(new PointerEventData { delta = new Vector2(10f, 0f) });
         Assert.Equal("boss001", Data.currentBossID);
         Assert.False(Find<Button>("ButtonPrevBoss").interactable || Find<Button>("ButtonNextBoss").interactable);
+        Data.bossInfo["boss002"].isUnlock = true;
+        panel.Refresh();
+        panel.OnDrag(new PointerEventData { delta = new Vector2(10f, 0f) });
+        Assert.Equal("boss002", Data.currentBossID);
     }
 
     [Fact]
@@ -225,11 +237,27 @@ public class ReadyTests : SceneTest
         sound.ResumeBGM();
         sound.StopBGM();
         Assert.False(Playing("bgm_ready"));
+        sound.ResumeBGM();
+
+        sound.Play("ui_yes");
+        Frames(20);
+        sound.Play("ui_yes");
+        Frames(15);
+        Assert.True(Playing("ui_yes"));
+        var voice = new GameObject("voice01");
+        voice.transform.SetParent(Find("SoundManager").transform, false);
+        voice.layer = 22;
+        voice.AddComponent<AudioSource>().clip = AudioClip.Create("voice01", 22050, 1, 44100, false);
+        int children = Find("SoundManager").transform.childCount;
+        sound.Play("voice01");
+        sound.Play("voice01");
+        Assert.Equal((true, children), (Playing("voice01"), Find("SoundManager").transform.childCount));
 
         Find<SoundHelper>("SoundHelper").Play();
         sound.Play("coin");
         sound.StopSE();
         Assert.False(effect.gameObject.activeSelf || Find("SoundManager").transform.Find("coin").gameObject.activeSelf);
+        Assert.True(Playing("bgm_ready"));
         Data.playerInfo.enableSE = false;
         Data.playerInfo.enableBGM = false;
         sound.Play("coin");
@@ -317,6 +345,8 @@ public class ReadyTests : SceneTest
         Frames(2);
         Assert.True(particle.isPlaying);
         Assert.True(particle.time > before);
+        Frames(58);
+        Assert.InRange(particle.time, 0.45f, 0.55f);
     }
 
     [Fact]

@@ -21,6 +21,8 @@ public abstract class SceneTest : IDisposable
         Time.timeScale = 1f;
         UnityEngine.Advertisements.Advertisement.result = UnityEngine.Advertisements.ShowResult.Finished;
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        Application.isMobilePlatform = false;
+        Input.touches = new Touch[0];
         Load();
     }
 

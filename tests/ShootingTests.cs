@@ -205,6 +205,13 @@ public class ShootingTests : SceneTest
         Data.ignoreBulletProperty = BULLET_PROPERTY.NONE;
         Engine.RunFrame(1f / 60f);
         Assert.Contains("DEAD", PlayerFsm.events);
+
+        Data.playerObject = null;
+        var early = Object.Instantiate(Data.bulletPrefab, new Vector3(-1f, -1.5f, 0f), Quaternion.identity).GetComponent<Bullet>();
+        early.bulletSpeed = 0.1f;
+        Frames(5);
+        Assert.Equal(-0.5f, early.transform.position.x, 4);
+        Assert.DoesNotContain("Exception", output.ToString());
     }
 
     [Fact]
@@ -274,6 +281,12 @@ public class ShootingTests : SceneTest
         Assert.Equal(new Vector3(-0.5f, -0.5f, 0f).ToString(), Player.transform.localPosition.ToString());
         pad.OnMove(new AxisEventData { moveVector = new Vector2(0f, -5f) });
         Assert.Equal(new Vector3(-0.5f, -2f, 0f).ToString(), Player.transform.localPosition.ToString());
+
+        Application.isMobilePlatform = true;
+        Input.touches = new[] { new Touch { fingerId = 0, position = new Vector2(100f, 100f) }, new Touch { fingerId = 3, position = new Vector2(700f, 900f) } };
+        pad.OnBeginDrag(new PointerEventData { pressPosition = new Vector2(540f, 960f), pointerId = 3 });
+        pad.ResetPressPosition();
+        Assert.Equal(new Vector2(700f, 900f), pad.pressPosition);
     }
 
     [Fact]

@@ -71,6 +71,10 @@ public class TableTests : SceneTest
         Assert.Equal(4, first.Count);
         Assert.Same(Data.patterns["pattern001"], first[0]);
         Assert.Same(first[0], Data.stageInfo["stage001_002"].pattern[0]);
+
+        Data.stageInfo.Clear();
+        Read("StageInfo", "index,stageID,pattern1,pattern2,pattern3\n1,s,pattern001,pattern002,pattern003\n", Data.GetStageInfoFromCSV);
+        Assert.Equal(new[] { "pattern001", "pattern002", "pattern003" }.Select(id => Data.patterns[id]), Data.stageInfo["s"].pattern);
     }
 
     [Fact]

@@ -117,7 +117,7 @@ namespace UnityEngine
 
     public enum KeyCode { None, Escape }
 
-    public struct Touch { public Vector2 position; }
+    public struct Touch { public int fingerId; public Vector2 position; }
 
     /// <summary>Keys, pointer and touches as the host delivers them; a held key lasts one frame.</summary>
     public static class Input
@@ -127,6 +127,7 @@ namespace UnityEngine
         public static Touch[] touches = new Touch[0];
         public static void Hold(KeyCode key) => heldKeys.Add(key);
         public static bool GetKey(KeyCode key) => heldKeys.Contains(key);
+        public static int touchCount => touches.Length;
         public static Touch GetTouch(int index) => touches[index];
     }
 
@@ -146,7 +147,7 @@ namespace UnityEngine
         public static string persistentDataPath = ".";
         public static int targetFrameRate = -1;
         public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
+        public static bool isMobilePlatform = false;
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         /// <summary>From the machine's locale: ko is Korean, ja Japanese, anything else English.</summary>
         public static SystemLanguage systemLanguage = LanguageOf(
