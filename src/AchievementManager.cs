@@ -168,40 +168,40 @@ public class AchievementManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The parameter is an index into achievement, not an ID. The first property must be the stage,
-    /// since its value is the stageID used by every later check.
+    /// The first property must be the stage, since its value is the stageID used by every later
+    /// check.
     /// </summary>
-    public void CheckAchievement(int achieveID)
+    public void CheckAchievement(int achieveIndex)
     {
         int propertyMatchedCount = 0;
         
         PROPERTY_TYPE achieveType = PROPERTY_TYPE.STAGE_ID;
 
-        string stageID = achievement[achieveID].achieveProperty[0].propertyValue;
+        string stageID = achievement[achieveIndex].achieveProperty[0].propertyValue;
         // With no clear record (success goals) or no fail record (fail goals) for the stage,
         // progress resets to 0 and the entry stays as it was.
-        if (!DataManager.instance.stageClearInfo.ContainsKey(stageID) && achievement[achieveID].isSuccess == true)
+        if (!DataManager.instance.stageClearInfo.ContainsKey(stageID) && achievement[achieveIndex].isSuccess == true)
         {
-            achievement[achieveID].currentValue = 0;
+            achievement[achieveIndex].currentValue = 0;
             return;
         }
-        else if (!DataManager.instance.failedStage.ContainsKey(stageID) && achievement[achieveID].isSuccess == false)
+        else if (!DataManager.instance.failedStage.ContainsKey(stageID) && achievement[achieveIndex].isSuccess == false)
         {
-            achievement[achieveID].currentValue = 0;
+            achievement[achieveIndex].currentValue = 0;
             return;
         }
 
         // Each property that holds adds one to propertyMatchedCount. The entry qualifies only when
         // every property matched.
-        for (int i = 0; i < achievement[achieveID].achieveProperty.Count; i++)
+        for (int i = 0; i < achievement[achieveIndex].achieveProperty.Count; i++)
         {
-            if (achievement[achieveID].isSuccess == true)
+            if (achievement[achieveIndex].isSuccess == true)
             {
-                achieveType = achievement[achieveID].achieveProperty[i].propertyType;
+                achieveType = achievement[achieveIndex].achieveProperty[i].propertyType;
                 switch (achieveType)
                 {
                     case PROPERTY_TYPE.STAGE_ID:
-                        stageID = achievement[achieveID].achieveProperty[i].propertyValue;
+                        stageID = achievement[achieveIndex].achieveProperty[i].propertyValue;
                         if (DataManager.instance.stageClearInfo.ContainsKey(stageID))
                         {
                             propertyMatchedCount++;
@@ -210,27 +210,27 @@ public class AchievementManager : MonoBehaviour
                     case PROPERTY_TYPE.FA_ID:
                         // Weapon and bomb properties copy their per-stage count into currentValue,
                         // so the last such property decides the progress.
-                        if (DataManager.instance.stageClearInfo.ContainsKey(stageID) && DataManager.instance.stageClearInfo[stageID].clearedFA.ContainsKey(achievement[achieveID].achieveProperty[i].propertyValue))
+                        if (DataManager.instance.stageClearInfo.ContainsKey(stageID) && DataManager.instance.stageClearInfo[stageID].clearedFA.ContainsKey(achievement[achieveIndex].achieveProperty[i].propertyValue))
                         {
-                            achievement[achieveID].currentValue = DataManager.instance.stageClearInfo[stageID].clearedFA[achievement[achieveID].achieveProperty[i].propertyValue];
+                            achievement[achieveIndex].currentValue = DataManager.instance.stageClearInfo[stageID].clearedFA[achievement[achieveIndex].achieveProperty[i].propertyValue];
                             propertyMatchedCount++;
                         }
                         break;
                     case PROPERTY_TYPE.BOMB_ID:
-                        if (DataManager.instance.stageClearInfo.ContainsKey(stageID) && DataManager.instance.stageClearInfo[stageID].clearedBomb.ContainsKey(achievement[achieveID].achieveProperty[i].propertyValue))
+                        if (DataManager.instance.stageClearInfo.ContainsKey(stageID) && DataManager.instance.stageClearInfo[stageID].clearedBomb.ContainsKey(achievement[achieveIndex].achieveProperty[i].propertyValue))
                         {
-                            achievement[achieveID].currentValue = DataManager.instance.stageClearInfo[stageID].clearedBomb[achievement[achieveID].achieveProperty[i].propertyValue];
+                            achievement[achieveIndex].currentValue = DataManager.instance.stageClearInfo[stageID].clearedBomb[achievement[achieveIndex].achieveProperty[i].propertyValue];
                             propertyMatchedCount++;
                         }
                         break;
                     case PROPERTY_TYPE.COIN:
-                        if (DataManager.instance.stageClearInfo.ContainsKey(stageID) && DataManager.instance.stageClearInfo[stageID].clearGold >= int.Parse(achievement[achieveID].achieveProperty[i].propertyValue))
+                        if (DataManager.instance.stageClearInfo.ContainsKey(stageID) && DataManager.instance.stageClearInfo[stageID].clearGold >= int.Parse(achievement[achieveIndex].achieveProperty[i].propertyValue))
                         {
                             propertyMatchedCount++;
                         }
                         break;
                     case PROPERTY_TYPE.TIME:
-                        if (DataManager.instance.stageClearInfo.ContainsKey(stageID) && DataManager.instance.stageClearInfo[stageID].bestClearTime <= float.Parse(achievement[achieveID].achieveProperty[i].propertyValue))
+                        if (DataManager.instance.stageClearInfo.ContainsKey(stageID) && DataManager.instance.stageClearInfo[stageID].bestClearTime <= float.Parse(achievement[achieveIndex].achieveProperty[i].propertyValue))
                         {
                             propertyMatchedCount++;
                         }
@@ -250,18 +250,18 @@ public class AchievementManager : MonoBehaviour
         // the clear or fail count. For example, 3 clears against maxValue 5 shows 3/5.
         if (achieveType.Equals(PROPERTY_TYPE.STAGE_ID))
         {
-            achievement[achieveID].currentValue = achievement[achieveID].isSuccess == false ?DataManager.instance.failedStage[stageID] : DataManager.instance.stageClearInfo[stageID].clearCount;
+            achievement[achieveIndex].currentValue = achievement[achieveIndex].isSuccess == false ?DataManager.instance.failedStage[stageID] : DataManager.instance.stageClearInfo[stageID].clearCount;
         }
 
-        if (propertyMatchedCount >= achievement[achieveID].achieveProperty.Count)
+        if (propertyMatchedCount >= achievement[achieveIndex].achieveProperty.Count)
         {
             // Time and coin goals are one-off checks, so meeting them fills progress to max.
             if (achieveType.Equals(PROPERTY_TYPE.TIME) || achieveType.Equals(PROPERTY_TYPE.COIN))
             {
-                achievement[achieveID].currentValue = achievement[achieveID].maxValue;
+                achievement[achieveIndex].currentValue = achievement[achieveIndex].maxValue;
             }
 
-            if (achievement[achieveID].currentValue >= achievement[achieveID].maxValue)
+            if (achievement[achieveIndex].currentValue >= achievement[achieveIndex].maxValue)
             {
                 
                 JSONObject unlockedItemJSONObject = new JSONObject(JSONObject.Type.OBJECT);
@@ -274,14 +274,14 @@ public class AchievementManager : MonoBehaviour
                 }
                 // The in-memory isUnlock flag is set even when the save already lists the ID. Only
                 // the save list and the popup queue depend on the duplicate check.
-                switch (achievement[achieveID].achieveReward)
+                switch (achievement[achieveIndex].achieveReward)
                 {
                     case ACHIEVE_REWARD.BANANA:
-                        rewardGold = rewardGold + achievement[achieveID].achieveRewardCount;
+                        rewardGold = rewardGold + achievement[achieveIndex].achieveRewardCount;
                         rewardGoldCount++;
                         break;
                     case ACHIEVE_REWARD.FA:
-                        DataManager.instance.finalAction[achievement[achieveID].achieveRewardID].isUnlock = true;
+                        DataManager.instance.finalAction[achievement[achieveIndex].achieveRewardID].isUnlock = true;
                         JSONObject fJSONObj = new JSONObject(JSONObject.Type.OBJECT);
                         
                         if(unlockedItemJSONObject != null && unlockedItemJSONObject.HasField("finalAction"))
@@ -291,7 +291,7 @@ public class AchievementManager : MonoBehaviour
                         
                         for (int i = 0; i < fJSONObj.Count; i++)
                         {
-                            if (fJSONObj[i].str.Equals(achievement[achieveID].achieveRewardID))
+                            if (fJSONObj[i].str.Equals(achievement[achieveIndex].achieveRewardID))
                             {
                                 isAlreadyUnlocked = true;
                             }
@@ -299,16 +299,16 @@ public class AchievementManager : MonoBehaviour
 
                         if (!isAlreadyUnlocked)
                         {
-                            fJSONObj.Add(achievement[achieveID].achieveRewardID);
+                            fJSONObj.Add(achievement[achieveIndex].achieveRewardID);
                             unlockedItemJSONObject.SetField("finalAction", fJSONObj);
 
-                            newItemIDs.Add(achievement[achieveID].achieveRewardID);
-                            newItemNames.Add(DataManager.instance.finalAction[achievement[achieveID].achieveRewardID].faName);
-                            newItemType.Add(achievement[achieveID].achieveReward);
+                            newItemIDs.Add(achievement[achieveIndex].achieveRewardID);
+                            newItemNames.Add(DataManager.instance.finalAction[achievement[achieveIndex].achieveRewardID].faName);
+                            newItemType.Add(achievement[achieveIndex].achieveReward);
                         }
                         break;
                     case ACHIEVE_REWARD.BOMB:
-                        DataManager.instance.bomb[achievement[achieveID].achieveRewardID].isUnlock = true;
+                        DataManager.instance.bomb[achievement[achieveIndex].achieveRewardID].isUnlock = true;
                         JSONObject bJSONObj = new JSONObject(JSONObject.Type.OBJECT);
                         
                         if(unlockedItemJSONObject != null && unlockedItemJSONObject.HasField("bomb"))
@@ -318,7 +318,7 @@ public class AchievementManager : MonoBehaviour
                         
                         for (int i = 0; i < bJSONObj.Count; i++)
                         {
-                            if (bJSONObj[i].str.Equals(achievement[achieveID].achieveRewardID))
+                            if (bJSONObj[i].str.Equals(achievement[achieveIndex].achieveRewardID))
                             {
                                 isAlreadyUnlocked = true;
                             }
@@ -326,16 +326,16 @@ public class AchievementManager : MonoBehaviour
 
                         if (!isAlreadyUnlocked)
                         {
-                            bJSONObj.Add(achievement[achieveID].achieveRewardID);
+                            bJSONObj.Add(achievement[achieveIndex].achieveRewardID);
                             unlockedItemJSONObject.SetField("bomb", bJSONObj);
 
-                            newItemIDs.Add(achievement[achieveID].achieveRewardID);
-                            newItemNames.Add(DataManager.instance.bomb[achievement[achieveID].achieveRewardID].name);
-                            newItemType.Add(achievement[achieveID].achieveReward);
+                            newItemIDs.Add(achievement[achieveIndex].achieveRewardID);
+                            newItemNames.Add(DataManager.instance.bomb[achievement[achieveIndex].achieveRewardID].name);
+                            newItemType.Add(achievement[achieveIndex].achieveReward);
                         }
                         break;
                     case ACHIEVE_REWARD.ITEM:
-                        DataManager.instance.item[achievement[achieveID].achieveRewardID].isUnlock = true;
+                        DataManager.instance.item[achievement[achieveIndex].achieveRewardID].isUnlock = true;
                         JSONObject iJSONObj = new JSONObject(JSONObject.Type.OBJECT);
                         if(unlockedItemJSONObject != null && unlockedItemJSONObject.HasField("item"))
                         {
@@ -343,7 +343,7 @@ public class AchievementManager : MonoBehaviour
                         }
                         for (int i = 0; i < iJSONObj.Count; i++)
                         {
-                            if (iJSONObj[i].str.Equals(achievement[achieveID].achieveRewardID))
+                            if (iJSONObj[i].str.Equals(achievement[achieveIndex].achieveRewardID))
                             {
                                 isAlreadyUnlocked = true;
                             }
@@ -351,16 +351,16 @@ public class AchievementManager : MonoBehaviour
 
                         if (!isAlreadyUnlocked)
                         {
-                            iJSONObj.Add(achievement[achieveID].achieveRewardID);
+                            iJSONObj.Add(achievement[achieveIndex].achieveRewardID);
                             unlockedItemJSONObject.SetField("item", iJSONObj);
 
-                            newItemIDs.Add(achievement[achieveID].achieveRewardID);
-                            newItemNames.Add(DataManager.instance.item[achievement[achieveID].achieveRewardID].itemName);
-                            newItemType.Add(achievement[achieveID].achieveReward);
+                            newItemIDs.Add(achievement[achieveIndex].achieveRewardID);
+                            newItemNames.Add(DataManager.instance.item[achievement[achieveIndex].achieveRewardID].itemName);
+                            newItemType.Add(achievement[achieveIndex].achieveReward);
                         }
                         break;
                     case ACHIEVE_REWARD.BOSS:
-                        DataManager.instance.bossInfo[achievement[achieveID].achieveRewardID].isUnlock = true;
+                        DataManager.instance.bossInfo[achievement[achieveIndex].achieveRewardID].isUnlock = true;
                         JSONObject bossJSONObj = new JSONObject(JSONObject.Type.OBJECT);
                         if(unlockedItemJSONObject != null && unlockedItemJSONObject.HasField("boss"))
                         {
@@ -369,7 +369,7 @@ public class AchievementManager : MonoBehaviour
                         
                         for (int i = 0; i < bossJSONObj.Count; i++)
                         {
-                            if (bossJSONObj[i].str.Equals(achievement[achieveID].achieveRewardID))
+                            if (bossJSONObj[i].str.Equals(achievement[achieveIndex].achieveRewardID))
                             {
                                 isAlreadyUnlocked = true;
                             }
@@ -377,24 +377,24 @@ public class AchievementManager : MonoBehaviour
 
                         if (!isAlreadyUnlocked)
                         {
-                            bossJSONObj.Add(achievement[achieveID].achieveRewardID);
+                            bossJSONObj.Add(achievement[achieveIndex].achieveRewardID);
                             unlockedItemJSONObject.SetField("boss", bossJSONObj);
                             
-                            newItemIDs.Add(achievement[achieveID].achieveRewardID);
-                            newItemNames.Add(DataManager.instance.bossInfo[achievement[achieveID].achieveRewardID].bossName);
-                            newItemType.Add(achievement[achieveID].achieveReward);
+                            newItemIDs.Add(achievement[achieveIndex].achieveRewardID);
+                            newItemNames.Add(DataManager.instance.bossInfo[achievement[achieveIndex].achieveRewardID].bossName);
+                            newItemType.Add(achievement[achieveIndex].achieveReward);
                         }
                         break;
                 }
                 // Written back even for gold rewards, so an empty unlockedItem object may be
                 // created.
                 DataManager.instance.saveJSON.SetField("unlockedItem", unlockedItemJSONObject);
-                achievement[achieveID].isCompleted = true;
+                achievement[achieveIndex].isCompleted = true;
             }
         }
         else
         {
-            achievement[achieveID].isCompleted = false;
+            achievement[achieveIndex].isCompleted = false;
         }
     }
 
