@@ -1468,13 +1468,13 @@ public class DataManager : MonoBehaviour {
         JSONObject unlockedItemJson = new JSONObject(JSONObject.Type.OBJECT);
         JSONObject unlockedFAJson = new JSONObject(JSONObject.Type.OBJECT);
         JSONObject unlockedBombJson = new JSONObject(JSONObject.Type.OBJECT);
-        JSONObject unlockedItemJson1 = new JSONObject(JSONObject.Type.OBJECT);
+        JSONObject unlockedItemIDsJson = new JSONObject(JSONObject.Type.OBJECT);
         JSONObject unlockedBossJson = new JSONObject(JSONObject.Type.OBJECT);
         if (saveJSON.HasField("unlockedItem")) {
             unlockedItemJson = saveJSON.GetField("unlockedItem");
             unlockedFAJson = unlockedItemJson.GetField("finalAction");
             unlockedBombJson = unlockedItemJson.GetField("bomb");
-            unlockedItemJson1 = unlockedItemJson.GetField("item");
+            unlockedItemIDsJson = unlockedItemJson.GetField("item");
             unlockedBossJson = unlockedItemJson.GetField("boss");
         }
         else {
@@ -1490,7 +1490,7 @@ public class DataManager : MonoBehaviour {
             }
             foreach (KeyValuePair<string, Item> temp in item) {
                 if (temp.Value.isUnlock) {
-                    unlockedItemJson1.Add(temp.Key);
+                    unlockedItemIDsJson.Add(temp.Key);
                 }
             }
             foreach (KeyValuePair<string, BossInfo> temp in bossInfo) {
@@ -1500,7 +1500,7 @@ public class DataManager : MonoBehaviour {
             }
             unlockedItemJson.AddField("finalAction", unlockedFAJson);
             unlockedItemJson.AddField("bomb", unlockedBombJson);
-            unlockedItemJson.AddField("item", unlockedItemJson1);
+            unlockedItemJson.AddField("item", unlockedItemIDsJson);
             unlockedItemJson.AddField("boss", unlockedBossJson);
             saveJSON.AddField("unlockedItem", unlockedItemJson);
         }
@@ -1512,8 +1512,8 @@ public class DataManager : MonoBehaviour {
         for (int i = 0; i < unlockedBombJson.list.Count; i++) {
             bomb[unlockedBombJson.list[i].str].isUnlock = true;
         }
-        for (int i = 0; i < unlockedItemJson1.list.Count; i++) {
-            item[unlockedItemJson1.list[i].str].isUnlock = true;
+        for (int i = 0; i < unlockedItemIDsJson.list.Count; i++) {
+            item[unlockedItemIDsJson.list[i].str].isUnlock = true;
         }
         for (int i = 0; i < unlockedBossJson.list.Count; i++) {
             bossInfo[unlockedBossJson.list[i].str].isUnlock = true;

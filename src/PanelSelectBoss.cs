@@ -25,13 +25,13 @@ public class PanelSelectBoss : MonoBehaviour, IDragHandler
     {
         this.illustShadowAnimator = this.illustShadow.gameObject.GetComponent<Animator>();
 
-        var bossIds = DataManager.instance.bossInfo.Keys.ToList();
-        for (int i = 0; i < bossIds.Count; i++)
+        var allBossIDs = DataManager.instance.bossInfo.Keys.ToList();
+        for (int i = 0; i < allBossIDs.Count; i++)
         {
-            if (DataManager.instance.bossInfo[bossIds[i]].isUnlock)
-                this.bossIDs.Add(bossIds[i]);
-            if (bossIds[i] == DataManager.instance.currentBossID)
-                this.selectedBossIndex = this.bossIDs.IndexOf(bossIds[i]);
+            if (DataManager.instance.bossInfo[allBossIDs[i]].isUnlock)
+                this.bossIDs.Add(allBossIDs[i]);
+            if (allBossIDs[i] == DataManager.instance.currentBossID)
+                this.selectedBossIndex = this.bossIDs.IndexOf(allBossIDs[i]);
         }
     }
 
@@ -85,9 +85,9 @@ public class PanelSelectBoss : MonoBehaviour, IDragHandler
             stageIDs.Add(id);
         }
 
-        foreach(var ids in DataManager.instance.stageInfo)
+        foreach(var stage in DataManager.instance.stageInfo)
         {
-            if (ids.Value.stageBossID.Equals(DataManager.instance.currentBossID) == false)
+            if (stage.Value.stageBossID.Equals(DataManager.instance.currentBossID) == false)
                 continue;
 
             this.maxBossStageCount++;
@@ -95,18 +95,18 @@ public class PanelSelectBoss : MonoBehaviour, IDragHandler
 
         stageIDs.Sort();
 
-        string stageName = null;
+        string illustName = null;
 
         if (stageIDs == null || stageIDs.Count < 1)
         {
-            stageName = DataManager.instance.stageInfo[DataManager.instance.bossInfo[DataManager.instance.currentBossID].stageStart].stageBoss;
+            illustName = DataManager.instance.stageInfo[DataManager.instance.bossInfo[DataManager.instance.currentBossID].stageStart].stageBoss;
         }
         else
         {
-            stageName = DataManager.instance.stageInfo[stageIDs[stageIDs.Count - 1]].clearImage;
+            illustName = DataManager.instance.stageInfo[stageIDs[stageIDs.Count - 1]].clearImage;
         }
 
-        illustBackground.sprite = Resources.Load<Sprite>(DataManager.instance.DRESS_IMAGE_PATH + stageName);
+        illustBackground.sprite = Resources.Load<Sprite>(DataManager.instance.DRESS_IMAGE_PATH + illustName);
 
         if (stageIDs.Count > 2)
         {

@@ -55,8 +55,8 @@ public class SoundManager : MonoBehaviour
         {
             if (allChildren[i].name.Equals(soundID))
             {
-                int x = allChildren[i].gameObject.layer;
-                if (x.Equals(21) || x.Equals(22))
+                int childLayer = allChildren[i].gameObject.layer;
+                if (childLayer.Equals(21) || childLayer.Equals(22))
                 {
                     soundTransform = allChildren[i];
                     break;
@@ -163,16 +163,16 @@ public class SoundManager : MonoBehaviour
 
     public void StopSE()
     {
-        AudioSource[] bgmAudioSources = this.GetComponentsInChildren<AudioSource>();
+        AudioSource[] audioSources = this.GetComponentsInChildren<AudioSource>();
 
-        for (int i = 0; i < bgmAudioSources.Length; i++)
+        for (int i = 0; i < audioSources.Length; i++)
         {
-            if (bgmAudioSources[i].gameObject.layer.Equals(20))
+            if (audioSources[i].gameObject.layer.Equals(20))
                 continue;
-            bgmAudioSources[i].Stop();
-            if (bgmAudioSources[i].gameObject.layer.Equals(21))
+            audioSources[i].Stop();
+            if (audioSources[i].gameObject.layer.Equals(21))
             {
-                bgmAudioSources[i].gameObject.SetActive(false);
+                audioSources[i].gameObject.SetActive(false);
             }
         }
     }
