@@ -82,7 +82,7 @@ public class Bullet : MonoBehaviour
 			// Coins use a wider pickup radius (1.5) than the 0.3 death radius.
 			if(IsHit(1.5f))
 			{
-				DataManager.instance.currentCoinInStage += (int)DataManager.instance.currentCoinPerChip;
+				DataManager.instance.currentCoinInStage += DataManager.instance.currentCoinPerChip;
 				DataManager.instance.currentCoinText.text = DataManager.instance.currentCoinInStage.ToString();
 				SoundManager.instance.Play("coin", false, false, 1f);
 

@@ -66,7 +66,7 @@ public class ButtonBombCharger : MonoBehaviour, IPointerDownHandler {
 	/// </summary>
 	public void OnEnable() {
 		bomb = DataManager.instance.bomb [DataManager.instance.playerInfo.userBomb];
-		maxBombCount = bomb.timeCount + (int)bonusMaxBombCount;
+		maxBombCount = bomb.timeCount + bonusMaxBombCount;
 		totalTimeCharge = bomb.timeCharge + bonusTimeCharge;
 		
 		button = gameObject.GetComponent<Button> ();
@@ -103,7 +103,7 @@ public class ButtonBombCharger : MonoBehaviour, IPointerDownHandler {
 		else {
 			button.interactable = false;
 			// Example: a timer of 3 with a totalTimeCharge of 6 gives a fill of 0.5.
-			buttonImage.fillAmount = timer / (float)totalTimeCharge;
+			buttonImage.fillAmount = timer / totalTimeCharge;
 		}
     }
 

@@ -130,13 +130,13 @@ public class DataManager : MonoBehaviour {
     /// </summary>
     ObscuredInt _live = 1;
     public int live {
-        get { return (int)_live; }
-        set { _live = (ObscuredInt)value; }
+        get { return _live; }
+        set { _live = value; }
     }
     ObscuredInt _remainADs = 5;
     public int remainADs {
-        get { return (int)_remainADs; }
-        set { _remainADs = (ObscuredInt)value; }
+        get { return _remainADs; }
+        set { _remainADs = value; }
     }
     //currentClearTime
     public float currentClearTime = float.PositiveInfinity;
@@ -144,8 +144,8 @@ public class DataManager : MonoBehaviour {
     ObscuredInt _currentCoinInStage = 0;
     [HideInInspector]
     public int currentCoinInStage {
-        get { return (int)_currentCoinInStage; }
-        set { _currentCoinInStage = (ObscuredInt)value; }
+        get { return _currentCoinInStage; }
+        set { _currentCoinInStage = value; }
     }
     [HideInInspector]
     public ObscuredInt lastCoinInStage = 0;
@@ -161,8 +161,8 @@ public class DataManager : MonoBehaviour {
         set { playerInfo.userGold = value; }
     }
     public int costForContinue {
-        get { return (int)_costForContinue; }
-        set { _costForContinue = (ObscuredInt)value; }
+        get { return _costForContinue; }
+        set { _costForContinue = value; }
     }
     ObscuredInt _costForContinue;
     /// <summary>
@@ -172,8 +172,8 @@ public class DataManager : MonoBehaviour {
     /// </summary>
     ObscuredFloat _distanceOfPlayerDeath = 0.05f;
     public float distanceOfPlayerDeath {
-        get { return (float)_distanceOfPlayerDeath; }
-        set { _distanceOfPlayerDeath = (ObscuredFloat)value; }
+        get { return _distanceOfPlayerDeath; }
+        set { _distanceOfPlayerDeath = value; }
     }
     [HideInInspector]
     public BULLET_PROPERTY ignoreBulletProperty = BULLET_PROPERTY.NONE;
@@ -186,8 +186,8 @@ public class DataManager : MonoBehaviour {
     float countedPlaytime;
     ObscuredBool _isGuestPlay = false;
     public bool isGuestPlay {
-        get { return (bool)_isGuestPlay; }
-        set { _isGuestPlay = (ObscuredBool)value; }
+        get { return _isGuestPlay; }
+        set { _isGuestPlay = value; }
     }
     ObscuredBool _isGodVersion = false;
     public bool isGodVersion {
@@ -751,11 +751,9 @@ public class DataManager : MonoBehaviour {
                     // The inner loop takes every cell from j to the end of the row, so reading
                     // stops there and a later column that is also named pattern is not read again.
                     for (int k = j; k < csvTable[i].Length; k++) {
-                        pattern = new Pattern();
-                        // The new Pattern created above is replaced straight away; the list holds
-                        // the shared Pattern instance stored in the patterns dictionary, so a
-                        // change made through a stage also shows up in every other stage that uses
-                        // that pattern.
+                        // The list holds the shared Pattern instance stored in the patterns
+                        // dictionary, so a change made through a stage also shows up in every
+                        // other stage that uses that pattern.
                         pattern = patterns[csvTable[i][k]];
                         temp.pattern.Add(pattern);
                     }
@@ -1620,11 +1618,11 @@ public class DataManager : MonoBehaviour {
                 distanceOfPlayerDeath *= item [userItem [i]].itemHitPoint;
             if (item [userItem [i]].itemBomb != 0) {
                 UnityEngine.Debug.Log ("Increase bomb count.");
-                buttonBomb.bonusMaxBombCount = (ObscuredInt) item [userItem [i]].itemBomb;
+                buttonBomb.bonusMaxBombCount = item [userItem [i]].itemBomb;
             }
             if (item [userItem [i]].itemTime != 0f) {
                 UnityEngine.Debug.Log ("Decrease cool time.");
-                buttonBomb.bonusTimeCharge = (ObscuredFloat) item[userItem [i]].itemTime;
+                buttonBomb.bonusTimeCharge = item[userItem [i]].itemTime;
             }
             if (item [userItem [i]].itemCoin != 0f)
                 currentCoinPerChip *= (int) item [userItem [i]].itemCoin;

@@ -53,6 +53,6 @@ public class MoveConstantSpeed : FsmStateAction
 
     public float GetMyShipAngle(float x, float y) {
         Vector3 to = targetObject.Value.transform.position;
-        return Mathf.Atan2(to.y - y, targetObject.Value.transform.position.x - x) / PI / 2;
+        return Mathf.Atan2(to.y - y, to.x - x) / PI / 2;
     }
 }

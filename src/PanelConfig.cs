@@ -54,7 +54,7 @@ public class PanelConfig : MonoBehaviour
             case 1:
                 iconPanel.anchorMin = new Vector2(1f, 0f);
                 iconPanel.anchorMax = new Vector2(1f, 0f);
-                iconPanel.pivot = new Vector2(1f, 0f); ;
+                iconPanel.pivot = new Vector2(1f, 0f);
                 iconPanel.anchoredPosition = new Vector2(-10f, 10f);
                 break;
             case 2:
@@ -84,7 +84,7 @@ public class PanelConfig : MonoBehaviour
 
                 iconBomb.anchorMin = new Vector2(0.5f, 0f);
                 iconBomb.anchorMax = new Vector2(0.5f, 0f);
-                iconBomb.pivot = new Vector2(0.5f, 0f); ;
+                iconBomb.pivot = new Vector2(0.5f, 0f);
                 iconBomb.anchoredPosition = new Vector2(0f, 0f);
                 break;
             case 1:
@@ -117,7 +117,7 @@ public class PanelConfig : MonoBehaviour
 
                 iconBomb.anchorMin = new Vector2(0f, 0.5f);
                 iconBomb.anchorMax = new Vector2(0f, 0.5f);
-                iconBomb.pivot = new Vector2(0f, 0.5f); ;
+                iconBomb.pivot = new Vector2(0f, 0.5f);
                 iconBomb.anchoredPosition = new Vector2(0f, 0f);
                 break;
         }

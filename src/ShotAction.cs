@@ -351,6 +351,6 @@ public class ShotAction : FsmStateAction
     /// </summary>
     public float GetMyShipAngle(float x, float y) {
         Vector3 to = DataManager.instance.playerObject.transform.position;
-        return Mathf.Atan2(to.y - y, DataManager.instance.playerObject.transform.position.x - x) / PI / 2;
+        return Mathf.Atan2(to.y - y, to.x - x) / PI / 2;
     }
 }

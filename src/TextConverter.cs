@@ -40,7 +40,7 @@ public class TextConverter : MonoBehaviour
                 case "Terms":
                     if (DataManager.instance.terms.ContainsKey(ID) == false)
                         continue;
-                    if ((LANGUAGE)DataManager.instance.gameInfo.language == LANGUAGE.KOREAN)
+                    if (DataManager.instance.gameInfo.language == LANGUAGE.KOREAN)
                     {
                         this.tempText = DataManager.instance.terms[ID].text_k;
                     }
@@ -56,7 +56,7 @@ public class TextConverter : MonoBehaviour
                 case "Descs":
                     if (DataManager.instance.descriptions.ContainsKey(ID) == false)
                         continue;
-                    if ((LANGUAGE)DataManager.instance.gameInfo.language == LANGUAGE.KOREAN)
+                    if (DataManager.instance.gameInfo.language == LANGUAGE.KOREAN)
                     {
                         this.tempText = DataManager.instance.descriptions[ID].text_k;
                     }
@@ -87,7 +87,7 @@ public class TextConverter : MonoBehaviour
                 case "Names":
                     if (DataManager.instance.names.ContainsKey(ID) == false)
                         continue;
-                    if ((LANGUAGE)DataManager.instance.gameInfo.language == LANGUAGE.KOREAN)
+                    if (DataManager.instance.gameInfo.language == LANGUAGE.KOREAN)
                     {
                         this.tempText = DataManager.instance.names[ID].text_k;
                     }
